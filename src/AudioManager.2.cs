@@ -796,4 +796,64 @@ public partial class AudioManager : MonoBehaviour
             return isSharpNote;
 
         }     
+
+	public virtual List<Note> getSelected()
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual void clearSelection(int whereFrom)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual void addNoteToPlayByPitch(int pitch)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual void setNoteIllegal(Note note)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual void setNoteIllegal(Note note, float time, int pitch)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual float getEndTimeRangeClamped()
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual float getStartTime(List<Note> notes)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual float getEndTime(List<Note> notes)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual void MoveTimelineByIncrement(int steps)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual Note GetClosestNote(Vector3 worldPos, int stripIndex)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual int getClosestPitch(Vector3 localPos)
+	{
+		throw new System.NotImplementedException("[edit]");
+	}
+
+	public virtual void rescaleTime()
+	{
+		throw new System.NotImplementedException("[play]");
+	}
 }

@@ -112,4 +112,49 @@ public partial class AudioManager : MonoBehaviour
         WasLoadedFromWeb = true;
         stripLength=getEndTimeRangeClamped();
     }
+
+    public virtual bool SaveStripToPrefs(int index)
+    {
+        throw new System.NotImplementedException("[files]");
+    }
+
+    public virtual bool LoadStripFromPrefs(int index)
+    {
+        throw new System.NotImplementedException("[files]");
+    }
+
+    public virtual void SaveStripToFile(string fileName, bool isTemp)
+    {
+        throw new System.NotImplementedException("[files]");
+    }
+
+    public virtual void LoadStripFromFile(string fileName, int stripIndex)
+    {
+        throw new System.NotImplementedException("[files]");
+    }
+
+    public virtual void LoadStripFromStringArray(string[] lines)
+    {
+        throw new System.NotImplementedException("[files]");
+    }
+
+    public virtual IEnumerator SaveMIDI(string fileName)
+    {
+        throw new System.NotImplementedException("[midi]");
+    }
+
+    public virtual IEnumerator importMidiFile(string path, int stripIndex)
+    {
+        throw new System.NotImplementedException("[midi]");
+    }
+
+    public virtual IEnumerator SavePNG(string fileName)
+    {
+        throw new System.NotImplementedException("[image]");
+    }
+
+    public virtual float pngNote(int pitch, int stripSize)
+    {
+        throw new System.NotImplementedException("[image]");
+    }
 }

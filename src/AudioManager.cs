@@ -617,4 +617,24 @@ public partial class AudioManager :MonoBehaviour {
     cleanUpResources(2);
   }
     
+  public virtual void UpdateNotesByData(Strip strip){
+    throw new System.NotImplementedException("[edit]");
+  }
+
+  public virtual void UpdateNoteDisplay(){
+    throw new System.NotImplementedException("[edit]");
+  }
+
+  public virtual void updateStripInfo(){
+    throw new System.NotImplementedException("[edit]");
+  }
+
+  public virtual void cleanUpResources(int whereFrom){
+    throw new System.NotImplementedException("[edit]");
+  }
+
+  public virtual void ClearStrip(int index, bool doUndo){
+    throw new System.NotImplementedException("[edit]");
+  }
+
 }

@@ -128,7 +128,7 @@ _whichIndex = tempnoteArray[0].temppitch;
 }
 else
 temptime = ((touchManager.timeLineTarget.localPosition.x) / audioManager.xoffsetval);
-tempcopyArray = ((audioManager.currentStrip) as StripData ).getNotesBetweenTimesAsInt((temptime - (pianoDisplayTimeRange)), (temptime + (pianoDisplayTimeRange)));
+tempcopyArray = ((audioManager.currentStrip) as Strip ).getNotesBetweenTimesAsInt((temptime - (pianoDisplayTimeRange)), (temptime + (pianoDisplayTimeRange)));
 Color bClr = (touchManager.bgColor[TouchManager.colorSet]);
 // Pitches are passed through sharpTranslate only when non-music-box notes are off, keeping them
 // comparable with key indices; -1 entries are left alone.
@@ -183,7 +183,7 @@ public virtual  void  BuildKeys ( int wherefrom  )
 if((buildingKeys))
 return ;
 buildingKeys = true;
-cStripSize = (((audioManager.currentStrips[0]) as StripData ).stripSize) ;
+cStripSize = (((audioManager.currentStrips[0]) as Strip ).stripSize) ;
 // Rebuild is skipped only when screen size, strip size, 30-note mode and sharps setting all match
 // the last build; any one change forces a full rebuild.
 if((((((lastScreenWidth) == (touchManager.screenWidth)) && ((lastScreenHeight) == (touchManager.screenHeight))) && ((lastpianoMode30) == (TouchManager.pianoMode30)) && ((lastKeyboardBuilt) == (cStripSize))) && ((lastKeyboardBuiltDidSharps) == (TouchManager.allowNonMusicBoxNotes))))
@@ -259,31 +259,31 @@ Vector3 labelScale = tk.localScale;
 labelScale.x = ratio;
 tk.localScale = labelScale;
 hh = ((tk)as Transform ).GetComponent(typeof(TextMesh ))as TextMesh ;
-if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (15))
+if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (15))
 hh.text = keyStrings15[ii];
-else if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (20))
+else if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (20))
 hh.text = keyStrings20[ii];
-else if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (30))
+else if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (30))
 if((TouchManager.pianoMode30) == (0))
 hh.text = keyStrings30[ii];
 else
 hh.text = keyStrings30_new[ii];
-else if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (33))
+else if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (33))
 hh.text = keyStrings33[ii];
 }
 PianoKeyData tt = ((extraNode)as Transform ).GetComponent(typeof(PianoKeyData ))as PianoKeyData ;
 tt.noteIndex = countNoteIndex;
 tt.isBlackKey = false;
-if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (15))
+if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (15))
 blackKeys = blackKeys15;
-if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (20))
+if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (20))
 blackKeys = blackKeys20;
-if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (30))
+if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (30))
 if((TouchManager.pianoMode30) == (0))
 blackKeys = blackKeys30;
 else
 blackKeys = blackKeys30_new;
-if((((audioManager.currentStrips[0]) as StripData ).stripSize) == (33))
+if((((audioManager.currentStrips[0]) as Strip ).stripSize) == (33))
 blackKeys = blackKeys33;
 // Arrow keys get -1000 (left) or 1000 (right) so they never match a real note index or the -1/-2
 // sentinels used when highlighting.
@@ -307,7 +307,7 @@ extraNode.localScale = blackScale;
 existingKeys.Add(extraNode);
 // Without non-music-box notes, strips under 30 show every black key disabled and untouchable
 // regardless of the table.
-if((TouchManager.allowNonMusicBoxNotes == 0) && (((audioManager.currentStrips[0]) as StripData ).stripSize < 30))
+if((TouchManager.allowNonMusicBoxNotes == 0) && (((audioManager.currentStrips[0]) as Strip ).stripSize < 30))
 {
 SetColorNow (extraNode, Color.black);
 extraNode.GetComponent<Renderer>().material = blackKeyDisabled;

@@ -1050,4 +1050,14 @@ public partial class TouchManager : MonoBehaviour {
 					zoomCamera.transform.localPosition = new Vector3(0,zoomCamera.transform.localPosition.y,zoomCamera.transform.localPosition.z);	
 				}
 	}
+
+	public virtual void updateButtons()
+	{
+		throw new System.NotImplementedException("[play]");
+	}
+
+	public virtual void rewindTimeline()
+	{
+		throw new System.NotImplementedException("[play]");
+	}
 }

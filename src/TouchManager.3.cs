@@ -541,4 +541,28 @@ public partial class TouchManager : MonoBehaviour {
 
 		audioManager.cleanUpResources(5);
 	}
+
+	public virtual void extendStripLength(int direction, bool doUndo){
+		throw new System.NotImplementedException("[layout]");
+	}
+
+	public virtual void resizeCollider(BoxCollider col, Vector3 leftExtent, Vector3 rightMax){
+		throw new System.NotImplementedException("[layout]");
+	}
+
+	public virtual void resizeObjects(Transform[] objs, Vector3 leftExtent, Vector3 rightMax){
+		throw new System.NotImplementedException("[layout]");
+	}
+
+	public virtual void resizeCamera(Camera cam, Vector3 leftExtent, Vector3 rightMax){
+		throw new System.NotImplementedException("[layout]");
+	}
+
+	public virtual void updateTopStripIndicatorWidth(){
+		throw new System.NotImplementedException("[layout]");
+	}
+
+	public virtual void setLayoutStripSize(bool a, bool b){
+		throw new System.NotImplementedException("[start]");
+	}
 }

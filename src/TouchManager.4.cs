@@ -910,4 +910,14 @@ public partial class TouchManager : MonoBehaviour
 		audioManager.cleanUpLoadingData();
         yield break;
 	}
+
+	public virtual IEnumerator saveData(bool doSaveAs)
+	{
+		return new ge(doSaveAs, this).GetEnumerator();
+	}
+
+	public virtual string StripIllegalCharacters(string name)
+	{
+		throw new System.NotImplementedException("[files]");
+	}
 }

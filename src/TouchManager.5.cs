@@ -5,6 +5,18 @@ public partial class TouchManager : UnityEngine.MonoBehaviour
 {
     internal sealed partial class fs : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
+        internal TouchManager owner;
+
+        public fs(TouchManager owner)
+        {
+            this.owner = owner;
+        }
+
+        public override System.Collections.Generic.IEnumerator<UnityEngine.Coroutine> GetEnumerator()
+        {
+            return new TouchManager.fs.ft(owner);
+        }
+
         [System.Serializable]
         internal sealed class ft : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
@@ -914,6 +926,11 @@ public partial class TouchManager : UnityEngine.MonoBehaviour
             {
                 this.aem = doSaveAs;
                 this.aen = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                throw new System.NotImplementedException("[files]");
             }
         }
     }

@@ -812,4 +812,5 @@ List<Note> magNote;
 
 public float lasttimelineposfortesting;
 public AudioReverbFilter reverb;
+public WebBridge webBridge;
 }

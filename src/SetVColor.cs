@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SetVColor : MonoBehaviour
+{
+	public Color setColor;
+	public bool doColor;
+}

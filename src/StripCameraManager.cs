@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class StripCameraManager : MonoBehaviour
+{
+	public float right;		//width the note indicators scale by
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class WebBridge : MonoBehaviour
+{
+	public electric.crafts.file.FolderReader wb;
+}
