@@ -799,7 +799,10 @@ public partial class AudioManager : MonoBehaviour
 
 	public virtual List<Note> getSelected()
 	{
-		throw new System.NotImplementedException("[edit]");
+		List<Note> selected = new List<Note>();
+		foreach (Note note in currentStrip.noteArray)
+			if (note.isSelected && !note.isDeleted) selected.Add(note);
+		return selected;
 	}
 
 	public virtual void clearSelection(int whereFrom)

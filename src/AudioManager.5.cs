@@ -113,9 +113,11 @@ public partial class AudioManager : MonoBehaviour
         stripLength=getEndTimeRangeClamped();
     }
 
+    // The autosave slot; the dirty flag is stored with the strip.
     public virtual bool SaveStripToPrefs(int index)
     {
-        throw new System.NotImplementedException("[files]");
+        currentStrip.SaveStripToPrefs(index, saveFlagDirty);
+        return true;
     }
 
     public virtual bool LoadStripFromPrefs(int index)

@@ -208,6 +208,22 @@ public partial class AudioManager :MonoBehaviour {
   public float dataLengthDiv;
   public int sampleRate;
 
+  //strip 0 is the edited strip, 1 and 2 the loading/preview buffers
+  public virtual void Awake (){
+    currentStrips = new Strip[3];
+    for (int i = 0; i < currentStrips.Length; i++) {
+      currentStrips[i] = new Strip();
+    }
+    currentStrip = currentStrips[activeStripIndex];
+    undoStack = new List<undoObject>();
+    redoStack = new List<undoObject>();
+    selectionModifiedList = new List<Note>();
+  }
+
+  public virtual void Start (){
+    touchManager.setLayoutStripSize(false, false);
+  }
+
   public virtual void clearRedoDeletes (){
     foreach (undoObject obj  in redoStack) {
       foreach (Note obj2  in obj.notes) {

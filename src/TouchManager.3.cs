@@ -562,7 +562,28 @@ public partial class TouchManager : MonoBehaviour {
 		throw new System.NotImplementedException("[layout]");
 	}
 
+	// Shows the layout of currentStripSize: pitch rows, clips, spacing, paper strip, lines and piano.
 	public virtual void setLayoutStripSize(bool a, bool b){
-		throw new System.NotImplementedException("[start]");
+		int size = currentStripSize;
+		if (size == 15){ audioManager.pitchNodesArray = audioManager.pitchNodesArray15; audioManager.aclips = audioManager.aclips15; }
+		else if (size == 20){ audioManager.pitchNodesArray = audioManager.pitchNodesArray20; audioManager.aclips = audioManager.aclips20; }
+		else if (size == 30){ audioManager.pitchNodesArray = audioManager.pitchNodesArray30; audioManager.aclips = audioManager.aclips30; }
+		else if (size == 33){ audioManager.pitchNodesArray = audioManager.pitchNodesArray33; audioManager.aclips = audioManager.aclips33; }
+		// Same spacing as clearStrip sets.
+		if (size == 15) audioManager.xoffsetval = 4.062f; else audioManager.xoffsetval = 2.2674515f;
+		audioManager.stripBlockCount = audioManager.currentStrip.stripLength;
+		audioManager.stripMax = audioManager.stripBlockCount * audioManager.xoffsetval;
+
+		PaperStrip_15.SetActive(size == 15);
+		PaperStrip_15EdgeHinges.SetActive(size == 15);
+		PaperStrip_20.SetActive(size == 20);
+		PaperStrip_20EdgeHinges.SetActive(size == 20);
+		PaperStrip_30.SetActive(size == 30);
+		PaperStrip_30EdgeHinges.SetActive(size == 30);
+		PaperStrip_33.SetActive(size == 33);
+		PaperStrip_33EdgeHinges.SetActive(size == 33);
+		redoHingeVisibility();
+		resizeVerticalLines(size);
+		pianoManager.BuildKeys(1);
 	}
 }

@@ -303,6 +303,38 @@ public void Awake()
 
 }
 
+/// <summary>
+/// The private UIButton fields the code reads come from their button transforms, and allButtons
+/// holds the UIButton of every button transform, in the order of the UIButton fields above.
+/// </summary>
+public void Start()
+{
+	UIPlayButton = PlayButton.GetComponent<UIButton>();
+	UIRecordButton = RecordButton.GetComponent<UIButton>();
+	UIFollowButton = FollowButton.GetComponent<UIButton>();
+	UIJustPlayVisSelectButton = JustPlayVisButton.GetComponent<UIButton>();
+	UIUtilsButton = UtilsButton.GetComponent<UIButton>();
+	UIPasteButton = PasteButton.GetComponent<UIButton>();
+	UISaveLoadButton = SaveLoadButton.GetComponent<UIButton>();
+	allButtonTransforms = new Transform[] { AddButton, MoveButton, DeleteButton, ClearButton, SaveButton, LoadButton,
+		UndoButton, RedoButton, PlayButton, RippleButton, SnapButton, FollowButton, JustPlayVisButton, SpeedDownButton,
+		SpeedUpButton, ActiveButton, CopyButton, PasteButton, OptionsButton, SaveLoadButton, SaveAsButton, PastePlainButton,
+		PasteRippleButton, RecordButton, RewindButton, LoopButton, HelpButton, ScrubBar, TempoSpinner, ShareButton,
+		PlayerButton, UtilsButton, PNGButton, URLButton, UploadButton, MidiButton, MidiINButton, TimeScaleButton,
+		ExtendStrip, ReduceStrip, PianoMode, SelectButton, ClearSelectButton };
+	allButtons = new UIButton[numbuttons];
+	for (int b = 0; b < numbuttons; b++)
+		allButtons[b] = allButtonTransforms[b].GetComponent<UIButton>();
+	showStatus("Version " + version);
+}
+
+// PianoManager.LateUpdate compares these with its last build to rebuild the keys on a resize.
+public void Update()
+{
+	screenWidth = Screen.width;
+	screenHeight = Screen.height;
+}
+
 
 
 

@@ -3,7 +3,8 @@ using UnityEngine;
 [System.Serializable]
 public class TriggerVectorRedraw : MonoBehaviour
 {
+	//the vector button is redrawn with its colours on the next frame
 	public virtual void DoTrigger(){
-		throw new System.NotImplementedException("[start]");
+		GetComponent<SetVColor>().doColor = true;
 	}
 }

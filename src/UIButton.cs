@@ -7,6 +7,7 @@ public class UIButton : MonoBehaviour
 	public bool didMouseDown;
 
 	public virtual void UpdateColor(Color baseColor, Color activeColor){
-		throw new System.NotImplementedException("[start]");
+		if (isActive) renderer.material.color = activeColor;
+		else renderer.material.color = baseColor;
 	}
 }
