@@ -122,15 +122,18 @@ public class SceneBuilder
 		am.myAudioSource = am.GetComponent<AudioSource>();
 
 		// cameras, each over its own part of the world so raycasts stay apart
-		tm.myCamera = Cam("MainCamera", new Vector3(20, 50, 12), 10, new Rect(0, 0, 1, 0.85f), true);
+		tm.myCamera = Cam("MainCamera", new Vector3(15.7f, 50, 12), 10, new Rect(0, 0, 1, 0.85f), true);
 		tm.myCamera.gameObject.AddComponent<AudioListener>();
+		tm.saveaud = tm.myCamera.transform;
+		tm.myCamera.gameObject.AddComponent<SaveAudio>();
+		tm.reverb = tm.myCamera.gameObject.AddComponent<AudioReverbFilter>();
 		tm.stripCamera = Cam("StripCamera", new Vector3(52.806f, 50, 12), 5.94f, new Rect(0, 0.85f, 1, 0.15f), true);
 		tm.stripCamScript = tm.stripCamera.gameObject.AddComponent<StripCameraManager>();
 		tm.zoomCamera = Cam("ZoomCamera", new Vector3(20, 40, 12), 4, new Rect(0.7f, 0, 0.3f, 0.3f), true);
 		tm.zoomCameraPhone = Cam("ZoomCameraPhone", new Vector3(20, 40, 12), 4, full, false);
 		tm.zoomCameraPhoneObjects = Obj("ZoomCameraPhoneObjects", null, Vector3.zero);
-		tm.PhoneLayoutCamera = Cam("PhoneLayoutCamera", new Vector3(20, 50, 12), 10, full, false);
-		tm.TabletLayoutCamera = Cam("TabletLayoutCamera", new Vector3(20, 50, 12), 10, full, false);
+		tm.PhoneLayoutCamera = Cam("PhoneLayoutCamera", new Vector3(13.34f, 50, 12), 10, full, false);
+		tm.TabletLayoutCamera = Cam("TabletLayoutCamera", new Vector3(13.34f, 50, 12), 10, full, false);
 		tm.pianoCamera = Cam("PianoCamera", new Vector3(0, 50, -200), 10, new Rect(0, 0.85f, 1, 0.15f), false);
 		tm.statusCamera = Cam("StatusCamera", new Vector3(0, 50, 200), 5, full, false);
 		tm.alertCamera = Cam("AlertCamera", new Vector3(1000, 50, 0), 10, full, false);
@@ -144,10 +147,10 @@ public class SceneBuilder
 		tm.optionsCamera = Cam("OptionsCamera", new Vector3(9000, 50, 0), 10, full, false);
 
 		// the strip: note holder with the playhead, pitch rows per size, paper strips and lines
-		tm.strip = Obj("Strip", null, Vector3.zero);
+		tm.strip = Obj("Strip", null, new Vector3(3.756826f, 0, 0));
 		am.strip = tm.strip;
-		am.NoteIndicatorHolder = Obj("NoteIndicatorHolder", tm.strip, Vector3.zero);
-		tm.timeLineTarget = Obj("TimeLineTarget", am.NoteIndicatorHolder, new Vector3(-1, 0.3f, 0));
+		am.NoteIndicatorHolder = Obj("NoteIndicatorHolder", tm.strip, tm.strip.position);
+		tm.timeLineTarget = Obj("TimeLineTarget", am.NoteIndicatorHolder, am.NoteIndicatorHolder.position + new Vector3(-1, 0.3f, 0));
 		am.rotationMatch = Obj("RotationMatch", tm.strip, Vector3.zero);
 		Transform prefabs = Obj("Prefabs", null, new Vector3(0, -1000, 0));
 		am.notePrefab = Shape("NotePrefab", prefabs, prefabs.position, new Vector3(0.8f, 0.1f, 0.8f), false);
@@ -236,9 +239,259 @@ public class SceneBuilder
 			if (i < 2) typeof(AlertManager).GetField("button" + i + "go").SetValue(al, go.gameObject);
 		}
 
+		CreateStripLayout();
+
 		// licence check
 		tm.isenabled = tmGo.AddComponent<hl>();
 		tm.isenabled.touchManager = tm;
+		CreateImage();
+		CreateFiles();
+		CreateWeb();
+		CreateBrowser();
+	}
+
+	// the strip-server client (its address set by the start), the link entry, the share screen
+	// (strip texts, the link, Done and Cancel), the help screen (Close) and the player (pins, Play,
+	// Edit in its group, Close); buttons are colliders on layer 13 under their AlertButtonScript
+	void CreateWeb()
+	{
+		TouchManager tm = touchManager;
+		AudioManager am = audioManager;
+		Func<string, string, Transform, Vector3, Transform> button = (name, label, parent, position) =>
+		{
+			Transform go = Obj(parent.name.Replace("Screen", "") + label + "Button", parent, position, typeof(AlertButtonScript));
+			go.GetComponent<AlertButtonScript>().buttonName = name;
+			Text("text", go, position).text = label;
+			Transform hit = Shape("hit", go, position, new Vector3(4, 1, 2), true);
+			hit.gameObject.layer = 13;
+			hit.gameObject.AddComponent<SetVColor>();
+			return go;
+		};
+		am.databaseAccess = Obj("DatabaseAccess", null, Vector3.zero, typeof(DatabaseAccess)).GetComponent<DatabaseAccess>();
+		Serialized(am.databaseAccess);
+		tm.urlhandler = Obj("URLHandler", null, Vector3.zero, typeof(URLHandler)).GetComponent<URLHandler>();
+		tm.urlhandler.touchManager = tm;
+
+		SocialManager sm = tm.sharingCamera.gameObject.AddComponent<SocialManager>();
+		Serialized(sm);
+		sm.touchManager = tm;
+		sm.audioManager = am;
+		Transform share = Obj("ShareScreen", null, new Vector3(7000, 0, 0));
+		sm.titleText = Text("Title", share, new Vector3(7000, 0, 6));
+		sm.creditsText = Text("Credits", share, new Vector3(7000, 0, 4));
+		sm.linkText = Text("Link", share, new Vector3(7000, 0, 1));
+		sm.doneButton = button("Done", "Done", share, new Vector3(7003, 0, -5)).gameObject;
+		button("Cancel", "Cancel", share, new Vector3(6997, 0, -5));
+
+		HelpManager hm = tm.helpManager = tm.helpCamera.gameObject.AddComponent<HelpManager>();
+		hm.touchManager = tm;
+		Transform help = Obj("HelpScreen", null, new Vector3(2000, 0, 0));
+		Text("HelpText", help, new Vector3(2000, 0, 4)).text = "Click the strip to place a note, drag to move it; the toolbar plays, saves, exports and shares the strip.";
+		hm.versionText = Text("Version", help, new Vector3(2000, 0, 7));
+		button("Close", "Close", help, new Vector3(2000, 0, -7));
+
+		PlayerCameraScript pc = tm.playerCameraScript = tm.playerCamera.gameObject.AddComponent<PlayerCameraScript>();
+		Serialized(pc);
+		pc.touchManager = tm;
+		pc.audioManager = am;
+		Transform player = Obj("PlayerScreen", null, new Vector3(8000, 0, 0));
+		pc.titleText = Text("Title", player, new Vector3(8000, 0, 8));
+		pc.creditsText = Text("Credits", player, new Vector3(8000, 0, 7));
+		pc.pinHolder = Obj("Pins", player, new Vector3(7988, 0, -4));
+		pc.pinPrefab = Shape("PinPrefab", GameObject.Find("Prefabs").transform, new Vector3(0, -1000, 0), new Vector3(0.3f, 0.3f, 0.3f), false);
+		pc.playButton = button("Play", "Play", player, new Vector3(7994, 0, -8));
+		pc.editButton = button("DoEdit", "Edit", Obj("EditGroup", player, new Vector3(8000, 0, -8)), new Vector3(8000, 0, -8));
+		pc.closeButton = button("DoClose", "Close", player, new Vector3(8006, 0, -8));
+	}
+
+	// the strip's end pieces per size (base grid end, extra columns, lines), its touch area and
+	// background, the extend/reduce buttons, note colours, strip texts
+	void CreateStripLayout()
+	{
+		TouchManager tm = touchManager;
+		AudioManager am = audioManager;
+		Transform prefabs = GameObject.Find("Prefabs").transform;
+		float x0 = tm.strip.position.x;
+		am.DoSnap = true;
+		tm.verticalPrefab = Shape("VerticalPrefab", prefabs, prefabs.position, One, false);
+		foreach (int size in Sizes)
+		{
+			float end = x0 + (size == 15 ? 26 * 4.062f : 46.5f * 2.2674515f);
+			float column = size == 15 ? tm.increment15 : tm.increment20;
+			Transform last = Shape("last" + size + "item", tm.strip, new Vector3(end - column / 2, 0, 8), new Vector3(column, 0.1f, 16), false);
+			Transform note = Obj("ExtraColumn" + size, prefabs, prefabs.position);
+			Shape("column", note, prefabs.position, new Vector3(column, 0.1f, 16), false);
+			Transform holder = Obj("ExtrasHolder" + size, tm.strip, new Vector3(end + column / 2, 0, 8));
+			Transform lineStart = Obj("VerticalStart" + size, tm.strip, new Vector3(end, 0, 8));
+			BoxCollider touch = Obj("NotesTouch" + size, tm.strip, new Vector3(x0 + 52.8f, 0, 8), typeof(BoxCollider)).GetComponent<BoxCollider>();
+			touch.size = new Vector3(105.6f, 1, 16);
+			string name = size == 15 ? "Fifteen" : size == 20 ? "Twenty" : size == 30 ? "Thirty" : "ThirtyThree";
+			typeof(TouchManager).GetField(name + "NotePrefab").SetValue(tm, note);
+			typeof(TouchManager).GetField(name + "ExtrasHolder").SetValue(tm, holder);
+			typeof(TouchManager).GetField("last" + size + "item").SetValue(tm, last);
+			typeof(TouchManager).GetField("verticalPrefabRotationMatcher" + size).SetValue(tm, lineStart);
+			typeof(TouchManager).GetField("notesTouch" + size).SetValue(tm, touch);
+		}
+		tm.leftResizingExtent = Obj("LeftResizingExtent", tm.strip, new Vector3(x0 - 2, 0, 8));
+		tm.leftResizingExtentNotes = Obj("LeftResizingExtentNotes", tm.strip, new Vector3(x0, 0, 8));
+		tm.stripBGElements = new Transform[] { Shape("StripBackground", tm.strip, new Vector3(x0 + 52.8f, -0.2f, 8), new Vector3(107.6f, 0.1f, 18), false) };
+		tm.extendButtonTrans = tm.ExtendStrip;
+		tm.reduceButtonTrans = tm.ReduceStrip;
+		tm.timelineTop = new Transform[] { Shape("TimelineTop", tm.timeLineTarget, tm.timeLineTarget.position, One, false) };
+		tm.whiteTimeline = new Material();
+		tm.blackTimeline = new Material();
+		am.stripName = Text("StripName", tm.strip, tm.strip.position);
+		am.stripAuthor = Text("StripAuthor", tm.strip, tm.strip.position);
+		am.stripContact = Text("StripContact", tm.strip, tm.strip.position);
+		am.stripInfo = Text("StripInfo", tm.strip, tm.strip.position);
+	}
+
+	// placeholder art the strip image is drawn with (row 0 of a texture is its bottom row), and the
+	// PDF writer
+	void CreateImage()
+	{
+		AudioManager am = audioManager;
+		am.circleTex = new Texture2D(13, 13);
+		am.circleTexHole = new Texture2D(13, 13);
+		for (int x = 0; x < 13; x++)
+			for (int y = 0; y < 13; y++)
+			{
+				int d = (x - 6) * (x - 6) + (y - 6) * (y - 6);
+				if (d <= 40) am.circleTex.SetPixel(x, y, Color.black);
+				if (d <= 40 && d >= 16) am.circleTexHole.SetPixel(x, y, Color.black);
+			}
+		// a triangle pointing along the strip
+		am.arrowForStrip = new Texture2D(60, 31);
+		for (int x = 0; x < 60; x++)
+			for (int y = 0; y < 31; y++)
+				if (Math.Abs(y - 15) * 60 <= 15 * (60 - x)) am.arrowForStrip.SetPixel(x, y, Color.grey);
+		// framed boxes where the instructions go
+		am.instructions_15 = new Texture2D(120, 240);
+		am.instructions_20 = new Texture2D(70, 400);
+		foreach (Texture2D box in new Texture2D[] { am.instructions_15, am.instructions_20 })
+			for (int x = 0; x < box.width; x++)
+				for (int y = 0; y < box.height; y++)
+					if (x == 0 || y == 0 || x == box.width - 1 || y == box.height - 1) box.SetPixel(x, y, Color.grey);
+		// digits 0-9, 7 by 13 pixels each, drawn as seven segments (bits a b c d e f g)
+		int[] segments = { 0x3F, 0x06, 0x5B, 0x4F, 0x66, 0x6D, 0x7D, 0x07, 0x7F, 0x6F };
+		am.stripnumbers = new Texture2D(70, 13);
+		for (int digit = 0; digit < 10; digit++)
+			for (int x = 1; x < 6; x++)
+				for (int y = 1; y < 12; y++)
+				{
+					int on = segments[digit];
+					bool top = y == 11 && (on & 1) != 0, middle = y == 6 && (on & 64) != 0, bottom = y == 1 && (on & 8) != 0;
+					bool right = x == 5 && ((y >= 6 && (on & 2) != 0) || (y <= 6 && (on & 4) != 0));
+					bool left = x == 1 && ((y >= 6 && (on & 32) != 0) || (y <= 6 && (on & 16) != 0));
+					if (top || middle || bottom || right || left) am.stripnumbers.SetPixel(7 * digit + x, y, Color.black);
+				}
+		am.writpdf = Obj("PDFWriter", null, Vector3.zero, typeof(writePDF)).GetComponent<writePDF>();
+	}
+
+	// the text-entry dialog (OK and Cancel buttons), and the loader screen: the strip-row prefab
+	// (name, date and a hit area), the holder the rows go under, the Cancel, AutoSave, Load and
+	// Preview buttons above the rows, and the file count
+	void CreateFiles()
+	{
+		TouchManager tm = touchManager;
+		Transform prefabs = GameObject.Find("Prefabs").transform;
+		KeyboardEntryManager ke = tm.keyboardEntryManager = Obj("KeyboardEntryDialog", null, new Vector3(5000, 0, 0), typeof(KeyboardEntryManager)).GetComponent<KeyboardEntryManager>();
+		Serialized(ke);
+		tm.keyboardEntryDialog = ke.transform;
+		ke.touchManager = tm;
+		ke.titleText = Text("Title", ke.transform, new Vector3(5000, 0, 5));
+		ke.entryText = Text("Entry", ke.transform, new Vector3(5000, 0, 2));
+		string[] entryButtons = { "OK", "Cancel" };
+		for (int i = 0; i < 2; i++)
+		{
+			Transform go = Obj(entryButtons[i] + "Button", ke.transform, new Vector3(5003 - 6 * i, 0, -5), typeof(AlertButtonScript));
+			go.GetComponent<AlertButtonScript>().buttonName = entryButtons[i];
+			Text("text", go, go.position).text = entryButtons[i];
+			Shape("hit", go, go.position, new Vector3(4, 1, 2), true).gameObject.layer = 13;
+			typeof(KeyboardEntryManager).GetField(entryButtons[i].ToLower() + "Button").SetValue(ke, go.GetComponent<AlertButtonScript>());
+		}
+
+		tm.LoadDialog = Obj("LoadDialog", null, new Vector3(4000, 0, 0), typeof(ManageLoaderStrips));
+		ManageLoaderStrips ml = tm.manageLoaderStrips = tm.LoadDialog.GetComponent<ManageLoaderStrips>();
+		Serialized(ml);
+		ml.touchManager = tm;
+		ml.stripHolder = Obj("LoaderStrips", tm.LoadDialog, new Vector3(4000, 0, 7));
+		tm.fileLoadPrefab = Obj("FileLoadPrefab", prefabs, prefabs.position, typeof(FileLoadScript));
+		Transform rowHit = Shape("hit", tm.fileLoadPrefab, prefabs.position, new Vector3(24, 1, 1.6f), true);
+		rowHit.gameObject.layer = 13;
+		rowHit.gameObject.AddComponent<SetVColor>();
+		Text("FileName", tm.fileLoadPrefab, prefabs.position + new Vector3(-6, 0, 0));
+		Text("FileDate", tm.fileLoadPrefab, prefabs.position + new Vector3(6, 0, 0));
+		string[] loaderButtons = { "cancel", "autoload", "total", "load", "preview" };
+		string[] loaderButtonNames = { "Cancel", "AutoSave", "", "Load", "Preview" };
+		for (int i = 0; i < loaderButtons.Length; i++)
+		{
+			Transform go = Obj("loading_" + loaderButtons[i] + "button", tm.LoadDialog, new Vector3(3988 + 6 * i, 1, -8.5f), typeof(AlertButtonScript));
+			go.GetComponent<AlertButtonScript>().buttonName = loaderButtonNames[i];
+			typeof(TouchManager).GetField("loading_" + loaderButtons[i] + "button").SetValue(tm, go);
+			if (i == 2) continue;
+			Text("text", go, go.position).text = loaderButtonNames[i];
+			Transform hit = Shape("hit", go, go.position, new Vector3(4, 1, 2), true);
+			hit.gameObject.layer = 13;
+			hit.gameObject.AddComponent<SetVColor>();
+		}
+		tm.fileCount = Text("FileCount", tm.loading_totalbutton, tm.loading_totalbutton.position);
+		FileLoadCameraScript fl = tm.filloadscript = tm.loadingCamera.gameObject.AddComponent<FileLoadCameraScript>();
+		Serialized(fl);
+		fl.touchManager = tm;
+		fl.turnOffLoaderButtons();
+	}
+
+	// the MIDI file browser under the file-browse camera: its canvas in screen pixels (the marker
+	// the list starts below, the panel the rows go under, the path field), the folder and file row
+	// prefabs (a row-sized rect and a label), the Cancel and OK buttons (colliders on layer 13 under
+	// their AlertButtonScript, the middle one hidden), and the web bridge with the folder plug-in
+	void CreateBrowser()
+	{
+		TouchManager tm = touchManager;
+		Transform prefabs = GameObject.Find("Prefabs").transform;
+		BrowserEntryManager be = tm.browserEntryManager = Obj("FileBrowser", null, new Vector3(6000, 0, 0), typeof(BrowserEntryManager)).GetComponent<BrowserEntryManager>();
+		Serialized(be);
+		be.touchManager = tm;
+		be.alertCamera = tm.filebrowseEntryCamera;
+		be.canvas = Obj("BrowserCanvas", null, Vector3.zero, typeof(RectTransform)).GetComponent<RectTransform>();
+		be.browserPanel = Obj("BrowserPanel", be.canvas, Vector3.zero);
+		// populateList hides the rows past an extent it works out from this rect and the list's
+		// top, so the rect reaches below the screen for a full list to show
+		be.uponedir = Obj("ListTop", be.browserPanel, new Vector3(512, 700, 0), typeof(RectTransform)).GetComponent<RectTransform>();
+		be.uponedir.rect = new Rect(-200, -1100, 400, 1100);
+		be.uitext = Obj("PathField", be.canvas, new Vector3(512, 120, 0), typeof(UnityEngine.UI.InputField)).GetComponent<UnityEngine.UI.InputField>();
+		Type[] rows = { typeof(DirectoryEntryManager), typeof(FileEntryManager) };
+		for (int i = 0; i < 2; i++)
+		{
+			RectTransform row = Obj(rows[i].Name + "Row", prefabs, prefabs.position, typeof(RectTransform), rows[i]).GetComponent<RectTransform>();
+			row.rect = new Rect(-200, -13.25f, 400, 26.5f);
+			rows[i].GetField("browserEntryManager").SetValue(row.GetComponent(rows[i]), be);
+			rows[i].GetField("label").SetValue(row.GetComponent(rows[i]), Text("Label", row, row.position));
+			if (i == 0) be.directoryPrefab = row; else be.filePrefab = row;
+		}
+		string[] names = { "Cancel", "Open", "OK" };
+		be.vectorButtonList = new TriggerVectorRedraw[3];
+		for (int i = 0; i < 3; i++)
+		{
+			Transform go = Obj("button" + i, be.transform, new Vector3(5994 + 6 * i, 0, -8), typeof(AlertButtonScript));
+			go.GetComponent<AlertButtonScript>().buttonName = names[i];
+			Transform hit = Shape("hit", go, go.position, new Vector3(4, 1, 2), true);
+			hit.gameObject.layer = 13;
+			typeof(BrowserEntryManager).GetField("button" + i + "v").SetValue(be, hit.gameObject.AddComponent<SetVColor>());
+			be.vectorButtonList[i] = hit.gameObject.AddComponent<TriggerVectorRedraw>();
+			typeof(BrowserEntryManager).GetField("button" + i).SetValue(be, go.GetComponent<AlertButtonScript>());
+			TextMesh label = Text("text", go, go.position);
+			label.text = names[i];
+			typeof(BrowserEntryManager).GetField("button" + i + "txt").SetValue(be, label);
+			typeof(BrowserEntryManager).GetField("button" + i + "go").SetValue(be, go.gameObject);
+			typeof(BrowserEntryManager).GetField("button" + i + "_border").SetValue(be, Shape("border", go, go.position, One, false).GetComponent<MeshRenderer>());
+		}
+		be.button1go.SetActive(false);
+
+		tm.webBridge = Obj("WebBridge", null, Vector3.zero, typeof(WebBridge)).GetComponent<WebBridge>();
+		tm.webBridge.wb = new electric.crafts.file.FolderReader();
+		tm.webBridge.browserEntryManager = be;
 	}
 
 	// a click: press and release on the object, one frame each

@@ -91,6 +91,7 @@ public partial class AudioManager : MonoBehaviour
                         oldPitch = pitchIndex;
                         note.isSelected = true;
 						note.flagForDelete = false;
+						note.pitch = pitchIndex;
 
 						note.noteIndicator.position = new Vector3(note.noteIndicator.position.x,note.noteIndicator.position.y,( pitchNode.position.z));
 
@@ -807,56 +808,143 @@ public partial class AudioManager : MonoBehaviour
 
 	public virtual void clearSelection(int whereFrom)
 	{
-		throw new System.NotImplementedException("[edit]");
+		foreach (Note note in currentStrip.noteArray)
+		{
+			if (!note.isSelected) continue;
+			note.isSelected = false;
+			note.updateHighlightColor(this.noteIndicatorColor, this.noteHighlightColor, this.warningDeleteColor, false);
+		}
 	}
 
 	public virtual void addNoteToPlayByPitch(int pitch)
 	{
-		throw new System.NotImplementedException("[edit]");
+		myAudioSource.PlayOneShot(aclips[Mathf.Clamp(pitch, 0, aclips.Length - 1)]);
+		lastPitchPlayed = pitch;
 	}
 
 	public virtual void setNoteIllegal(Note note)
 	{
-		throw new System.NotImplementedException("[edit]");
+		setNoteIllegal(note, note.time, note.pitch);
 	}
 
+	/// <summary>
+	/// A music box can't replay a tooth faster than illegalSpacing: a note closer than that to
+	/// another live note of the same pitch is illegal, and so is that other note. A note that was
+	/// illegal and is no longer too close to any note is cleared. time and pitch are where the note
+	/// is going, which may not be stored on it yet.
+	/// </summary>
 	public virtual void setNoteIllegal(Note note, float time, int pitch)
 	{
-		throw new System.NotImplementedException("[edit]");
+		note.isIllegal = false;
+		foreach (Note other in currentStrip.noteArray)
+		{
+			if (other == note || other.isDeleted) continue;
+			bool wasIllegal = other.isIllegal;
+			if (other.pitch == pitch && Mathf.Abs(other.time - time) < illegalSpacing)
+			{
+				note.isIllegal = true;
+				other.isIllegal = true;
+			}
+			else if (other.isIllegal)
+			{
+				other.isIllegal = false;
+				foreach (Note third in currentStrip.noteArray)
+					if (third != other && third != note && !third.isDeleted && third.pitch == other.pitch && Mathf.Abs(third.time - other.time) < illegalSpacing)
+						other.isIllegal = true;
+			}
+			if (other.isIllegal != wasIllegal)
+				other.updateHighlightColor(this.noteIndicatorColor, this.noteHighlightColor, this.warningDeleteColor, false);
+		}
 	}
 
+	/// <summary>
+	/// The end of the music: the last live note's time plus the 0.25 margin that the image export
+	/// takes off again, clamped to the strip's length.
+	/// </summary>
 	public virtual float getEndTimeRangeClamped()
 	{
-		throw new System.NotImplementedException("[edit]");
+		return Mathf.Clamp(getEndTime(currentStrip.noteArray) + 0.25f, 0, currentStrip.stripLength);
 	}
 
 	public virtual float getStartTime(List<Note> notes)
 	{
-		throw new System.NotImplementedException("[edit]");
+		float start = 0;
+		bool found = false;
+		foreach (Note note in notes)
+		{
+			if (note.isDeleted || (found && note.time >= start)) continue;
+			start = note.time;
+			found = true;
+		}
+		return start;
 	}
 
 	public virtual float getEndTime(List<Note> notes)
 	{
-		throw new System.NotImplementedException("[edit]");
+		float end = 0;
+		foreach (Note note in notes)
+			if (!note.isDeleted && note.time > end) end = note.time;
+		return end;
 	}
 
+	// The playhead moves by snap steps of 1/snapDivider of a time unit.
 	public virtual void MoveTimelineByIncrement(int steps)
 	{
-		throw new System.NotImplementedException("[edit]");
+		Vector3 position = touchManager.timeLineTarget.localPosition;
+		position.x += steps * this.xoffsetval / TouchManager.snapDivider;
+		StartTimelineMove = true;
+		touchManager.timeLineTarget.localPosition = position;
 	}
 
+	// The nearest live note within selectDist of the touch, or null.
 	public virtual Note GetClosestNote(Vector3 worldPos, int stripIndex)
 	{
-		throw new System.NotImplementedException("[edit]");
+		Note closest = null;
+		float best = selectDist;
+		foreach (Note note in currentStrips[stripIndex].noteArray)
+		{
+			if (note.isDeleted) continue;
+			Vector3 offset = note.noteIndicator.position - worldPos;
+			offset.y = 0;
+			if (offset.magnitude >= best) continue;
+			best = offset.magnitude;
+			closest = note;
+		}
+		return closest;
 	}
 
+	// The pitch index of the nearest pitch row; a sharp shares its natural's row, so the natural wins.
 	public virtual int getClosestPitch(Vector3 localPos)
 	{
-		throw new System.NotImplementedException("[edit]");
+		int closest = 0;
+		closestPitchDistance = float.MaxValue;
+		for (int i = 0; i < this.pitchNodesArray.Length; i++)
+		{
+			float distance = Mathf.Abs(this.NoteIndicatorHolder.InverseTransformPoint(this.pitchNodesArray[i].position).z - localPos.z);
+			if (distance >= closestPitchDistance) continue;
+			closestPitchDistance = distance;
+			closest = i;
+		}
+		return closest;
 	}
 
+	/// <summary>
+	/// Bakes the playback speed into the note times, so the strip sounds the same at speed 1; the
+	/// strip grows to hold the notes. One undo step.
+	/// </summary>
 	public virtual void rescaleTime()
 	{
-		throw new System.NotImplementedException("[play]");
+		touchManager.ActiveUndoObject = createUndo(currentStrip.noteArray);
+		foreach (Note note in currentStrip.noteArray)
+		{
+			note.time = note.time / currentStrip.beatsPerMinute;
+			note.temptime = note.time;
+		}
+		currentStrip.beatsPerMinute = 1;
+		for (int steps = 0; getEndTime(currentStrip.noteArray) > currentStrip.stripLength && steps < 100; steps++)
+			touchManager.extendStripLength(1, false);
+		storeRedo(touchManager.ActiveUndoObject, 900);
+		saveFlagDirty = true;
+		UpdateNotesByData(currentStrip);
 	}
 }

@@ -4,6 +4,10 @@ using System.Collections;
 using System.IO;
 
 public partial class AudioManager : MonoBehaviour {
+    // Uploads the current strip with its fields; the new key ends up in lastUniqueKey.
+    public virtual IEnumerator uploadStrip(int isPublic, int displayStyle, int doLoop, int autoplay, string notes, string username, string credits, string message, string uploadTitle) {
+        return new AudioManager.g(isPublic, displayStyle, doLoop, autoplay, notes, username, credits, message, uploadTitle, this).GetEnumerator();
+    }
     /// <summary>
     /// Upload routine. Each enumeration starts a new h with copies of these arguments, so one
     /// instance can be run more than once without sharing progress.

@@ -224,6 +224,31 @@ public partial class AudioManager :MonoBehaviour {
     touchManager.setLayoutStripSize(false, false);
   }
 
+  /// <summary>
+  /// Sounds each note the playhead crossed since the last frame, on the current strip while the
+  /// timeline plays and on strip 1 while the preview plays. A jump of the playhead (and the start
+  /// of playback) only takes the new position.
+  /// </summary>
+  public virtual void Update (){
+    if (!touchManager.timelinePlaying && !touchManager.timelinePreviewPlaying) {
+      StartTimelineMove = true;
+      return;
+    }
+    Strip playing = currentStrip;
+    if (touchManager.timelinePreviewPlaying) {
+      playing = currentStrips[1];
+    }
+    float time = touchManager.timeLineTarget.localPosition.x / xoffsetval;
+    if (StartTimelineMove) {
+      playing.lastTime = time;
+      StartTimelineMove = false;
+      return;
+    }
+    foreach (Note obj in playing.getDeltaNotes(time)) {
+      addNoteToPlayByPitch(obj.pitch);
+    }
+  }
+
   public virtual void clearRedoDeletes (){
     foreach (undoObject obj  in redoStack) {
       foreach (Note obj2  in obj.notes) {
@@ -361,6 +386,10 @@ public partial class AudioManager :MonoBehaviour {
   /// </summary>
   public virtual void myUndo(){
     bool b = true;
+    // An entry still open (a piano edit) is closed first, so redo has its end state.
+    if (isUndoCreateActive) {
+      storeRedo (touchManager.ActiveUndoObject, 700);
+    }
     if (undoStack.Count == 0) {
         return;
     }
@@ -558,7 +587,6 @@ public partial class AudioManager :MonoBehaviour {
 
       }
     }
-    strip.noteArray.Clear();
     strip.name = string.Empty;
     strip.credits = string.Empty;
     strip .info = string.Empty;
@@ -633,24 +661,36 @@ public partial class AudioManager :MonoBehaviour {
     cleanUpResources(2);
   }
     
+  //indicators follow the notes' data; deleted notes are hidden
   public virtual void UpdateNotesByData(Strip strip){
-    throw new System.NotImplementedException("[edit]");
+    buildDisplayNodesFromStrip(strip, System.Array.IndexOf(currentStrips, strip));
+    foreach (Note obj in strip.noteArray) {
+      obj.noteIndicator.gameObject.SetActive(!obj.isDeleted);
+    }
   }
 
   public virtual void UpdateNoteDisplay(){
-    throw new System.NotImplementedException("[edit]");
+    UpdateNotesByData(currentStrip);
+    updateStripInfo();
   }
 
   public virtual void updateStripInfo(){
-    throw new System.NotImplementedException("[edit]");
+    stripName.text = currentStrip.name;
+    foreach (TextMesh nameText in stripNames) {
+      nameText.text = currentStrip.name;
+    }
+    stripAuthor.text = currentStrip.credits;
+    stripContact.text = currentStrip.contact;
+    stripInfo.text = currentStrip.info;
   }
 
   public virtual void cleanUpResources(int whereFrom){
-    throw new System.NotImplementedException("[edit]");
+    Resources.UnloadUnusedAssets();
   }
 
   public virtual void ClearStrip(int index, bool doUndo){
-    throw new System.NotImplementedException("[edit]");
+    clearStrip(currentStrips[index], doUndo);
+    UpdateNotesByData(currentStrips[index]);
   }
 
 }

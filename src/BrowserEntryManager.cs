@@ -137,7 +137,7 @@ public class BrowserEntryManager : MonoBehaviour
     /// </summary>
     public virtual IEnumerator populateList(string filename)
     {
-        yield return touchManager.webBridge.StartCoroutine(touchManager.webBridge.wb.ListFilesAndDirs());
+        yield return touchManager.webBridge.StartCoroutine(touchManager.webBridge.listFolder(filename));
 
         int i = 0;
         float elementHeight = direElementOffset*-1;

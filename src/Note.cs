@@ -51,11 +51,19 @@ public class Note
 		return false;
 	}
 
+	//deleted and illegal notes show the warning, selected (or temp-selected) ones the highlight
 	public virtual void updateHighlightColor(Color indicator, Color highlight, Color warningDelete, bool useTemp){
-		throw new System.NotImplementedException("[edit]");
+		Color c = indicator;
+		if(isDeleted || isIllegal) c = warningDelete;
+		else if(isSelected || (useTemp && isSelectedTemp)) c = highlight;
+		noteIndicator.renderer.material.color = c;
 	}
 
+	//a sharp is drawn half as deep as a natural
 	public virtual void setTempSharpDisplay(bool isSharp){
-		throw new System.NotImplementedException("[edit]");
+		Vector3 scale = noteIndicator.localScale;
+		if(isSharp) scale.z = scale.x * 0.5f;
+		else scale.z = scale.x;
+		noteIndicator.localScale = scale;
 	}
 }

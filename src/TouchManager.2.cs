@@ -403,8 +403,7 @@ public partial class TouchManager : MonoBehaviour {
  public virtual IEnumerator ImportMidiNow()
 	{
 		print ("Import midi now");
-		// Re-entry guard; every exit after this point, except the Cancel on the unsaved-changes
-		// alert, clears the flag again.
+		// Re-entry guard; every exit after this point clears the flag again.
 		if (isImportingMidi ==true) yield break;
 		
 			isImportingMidi=true;
@@ -438,11 +437,11 @@ public partial class TouchManager : MonoBehaviour {
 
             while(alertResult.Length==0) yield return null;
 
-                  // Returns with isImportingMidi still true.
                   if (alertResult=="Cancel")
                   {
                       alertCamera.enabled=false;
                       isAlerting=false;
+                      isImportingMidi=false;
 					  yield break;
                   }
 
@@ -1051,13 +1050,20 @@ public partial class TouchManager : MonoBehaviour {
 				}
 	}
 
+	// Each button shows its state; the utilities button lights yellow, the others green.
 	public virtual void updateButtons()
 	{
-		throw new System.NotImplementedException("[play]");
+		foreach (UIButton button in allButtons)
+		{
+			if (button == UIUtilsButton) button.UpdateColor(baseButtonColor, Color.yellow);
+			else button.UpdateColor(baseButtonColor, Color.green);
+		}
 	}
 
 	public virtual void rewindTimeline()
 	{
-		throw new System.NotImplementedException("[play]");
+		audioManager.StartTimelineMove=true;
+		timeLineTarget.localPosition = new Vector3(-1,
+				timeLineTarget.localPosition.y,timeLineTarget.localPosition.z);
 	}
 }

@@ -542,24 +542,65 @@ public partial class TouchManager : MonoBehaviour {
 		audioManager.cleanUpResources(5);
 	}
 
+	/// <summary>
+	/// One step of the extend/reduce buttons: the length one step of extra note columns stands for
+	/// (2 units, two columns, on the 15 strip; 6 units, four columns, on the others, as
+	/// buildExtraMesh20/30/33 take a column as 1.5 units), never below the length clearStrip
+	/// resets the strip to.
+	/// </summary>
 	public virtual void extendStripLength(int direction, bool doUndo){
-		throw new System.NotImplementedException("[layout]");
+		int amount = 6;
+		float resetLength = 46.5f;
+		if (audioManager.currentStrip.stripSize == 15){
+			amount = 2;
+			resetLength = 26;
+		}
+		if (direction < 0 && audioManager.currentStrip.stripLength - amount < resetLength) return;
+		if (doUndo) ActiveUndoObject = audioManager.createUndo();
+		buildStripForLength(direction * amount);
+		if (doUndo) audioManager.storeRedo(ActiveUndoObject, 800);
 	}
 
+	// The notes' touch area spans from the left extent to the strip's right end.
 	public virtual void resizeCollider(BoxCollider col, Vector3 leftExtent, Vector3 rightMax){
-		throw new System.NotImplementedException("[layout]");
+		Vector3 left = col.transform.InverseTransformPoint(leftExtent);
+		Vector3 right = col.transform.InverseTransformPoint(rightMax);
+		Vector3 center = col.center;
+		center.x = (left.x + right.x) / 2;
+		col.center = center;
+		Vector3 size = col.size;
+		size.x = right.x - left.x;
+		col.size = size;
 	}
 
+	// Each background piece is stretched over the same span.
 	public virtual void resizeObjects(Transform[] objs, Vector3 leftExtent, Vector3 rightMax){
-		throw new System.NotImplementedException("[layout]");
+		foreach (Transform obj in objs){
+			Vector3 position = obj.position;
+			position.x = (leftExtent.x + rightMax.x) / 2;
+			obj.position = position;
+			Vector3 scale = obj.localScale;
+			scale.x = rightMax.x - leftExtent.x;
+			obj.localScale = scale;
+		}
 	}
 
+	// The strip camera shows the whole strip from the left extent to its right end.
 	public virtual void resizeCamera(Camera cam, Vector3 leftExtent, Vector3 rightMax){
-		throw new System.NotImplementedException("[layout]");
+		Vector3 position = cam.transform.position;
+		position.x = (leftExtent.x + rightMax.x) / 2;
+		cam.transform.position = position;
+		cam.orthographicSize = (rightMax.x - leftExtent.x) / 2 / cam.aspect;
 	}
 
+	// The top strip's playhead markers follow the strip camera's width, as the notes do.
 	public virtual void updateTopStripIndicatorWidth(){
-		throw new System.NotImplementedException("[layout]");
+		float strip_cam_units = stripCamScript.right / 52.7789f * (Screen.height*1f/Screen.width) * 1.2f;
+		foreach (Transform indicator in timelineTop){
+			Vector3 scale = indicator.localScale;
+			scale.x = strip_cam_units;
+			indicator.localScale = scale;
+		}
 	}
 
 	// Shows the layout of currentStripSize: pitch rows, clips, spacing, paper strip, lines and piano.
@@ -584,6 +625,10 @@ public partial class TouchManager : MonoBehaviour {
 		PaperStrip_33EdgeHinges.SetActive(size == 33);
 		redoHingeVisibility();
 		resizeVerticalLines(size);
+		// The half-widths makeSureScrubIsOnScreen keeps the playhead within.
+		tabletCamWidth = TabletLayoutCamera.ViewportToWorldPoint(new Vector3(1, 0, 0)).x - TabletLayoutCamera.transform.position.x;
+		phoneCamWidth = PhoneLayoutCamera.ViewportToWorldPoint(new Vector3(1, 0, 0)).x - PhoneLayoutCamera.transform.position.x;
+		zoomtabletCamWidth = zoomCamera.ViewportToWorldPoint(new Vector3(1, 0, 0)).x - zoomCamera.transform.position.x;
 		pianoManager.BuildKeys(1);
 	}
 }

@@ -916,8 +916,19 @@ public partial class TouchManager : MonoBehaviour
 		return new ge(doSaveAs, this).GetEnumerator();
 	}
 
+	/// <summary>
+	/// Drops control characters and the characters Windows, Mac or Linux refuse in a file name, so
+	/// a strip saved on one can be shared with the others.
+	/// </summary>
 	public virtual string StripIllegalCharacters(string name)
 	{
-		throw new System.NotImplementedException("[files]");
+		string illegal = "\\/:*?\"<>|";
+		string result = string.Empty;
+		foreach (char c in name)
+		{
+			if (c < ' ' || illegal.IndexOf(c) >= 0) continue;
+			result += c;
+		}
+		return result;
 	}
 }

@@ -928,9 +928,60 @@ public partial class TouchManager : UnityEngine.MonoBehaviour
                 this.aen = owner;
             }
 
+            /// <summary>
+            /// Save state machine. State 0 takes the strip's name, and for Save As or an unnamed
+            /// strip opens text entry; 2 waits for its answer; 3 writes the file; 1 is finished.
+            /// </summary>
             public override bool MoveNext()
             {
-                throw new System.NotImplementedException("[files]");
+                switch (_state)
+                {
+                    case 1:
+                    {
+                        return false;
+                    }
+                    case 2:
+                    {
+                        // keyboardEntryResult stays empty until the dialog's OK or Cancel answers.
+                        if (TouchManager.keyboardEntryResult.Length == 0)
+                        {
+                            return YieldDefault(2);
+                        }
+                        aen.endKeyboardEntryData();
+                        if (TouchManager.keyboardEntryResult == "Cancel")
+                        {
+                            aen.showStatus("Save cancelled");
+                            YieldDefault(1);
+                            return false;
+                        }
+                        // The typed name goes on the strip as it is; only the file name loses
+                        // the characters a file can't hold.
+                        ael = TouchManager.keyboardEntryText;
+                        if (ael.Length == 0) ael = "Unnamed";
+                        aen.audioManager.currentStrip.name = ael;
+                        return YieldDefault(3);
+                    }
+                    case 3:
+                    {
+                        ael = aen.StripIllegalCharacters(ael);
+                        if (ael.Length == 0) ael = "Unnamed";
+                        aen.audioManager.SaveStripToFile(ael, false);
+                        aen.audioManager.saveFlagDirty = false;
+                        aen.showStatus("Saved '" + ael + ".mbc'");
+                        YieldDefault(1);
+                        return false;
+                    }
+                    default:
+                    {
+                        ael = aen.audioManager.currentStrip.name;
+                        if (aem || ael.Length == 0)
+                        {
+                            aen.showKeyboardEntryData("Save strip as", ael);
+                            return YieldDefault(2);
+                        }
+                        return YieldDefault(3);
+                    }
+                }
             }
         }
     }

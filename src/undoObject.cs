@@ -12,10 +12,30 @@ public class undoObject
 	public List<Note> notes_end = new List<Note>();		//their state after the edit
 
 	public virtual void doUndo(){
-		throw new System.NotImplementedException("[edit]");
+		restore(notes_start);
 	}
 
 	public virtual void doRedo(){
-		throw new System.NotImplementedException("[edit]");
+		restore(notes_end);
+	}
+
+	//puts each live note back to its copy (the indicator stays the live one)
+	public virtual void restore(List<Note> copies){
+		for (int i = 0; i < notes.Count; i++){
+			Note note = notes[i];
+			Note copy = copies[i];
+			note.pitch = copy.pitch;
+			note.rawpitch = copy.rawpitch;
+			note.temppitch = copy.temppitch;
+			note.time = copy.time;
+			note.temptime = copy.temptime;
+			note.isDeleted = copy.isDeleted;
+			note.isActive = copy.isActive;
+			note.isIllegal = copy.isIllegal;
+			note.isSelected = copy.isSelected;
+			note.isSelectedTemp = copy.isSelectedTemp;
+			note.isSharpNote = copy.isSharpNote;
+			note.flagForDelete = copy.flagForDelete;
+		}
 	}
 }

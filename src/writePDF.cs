@@ -1,5 +1,8 @@
 using UnityEngine;
 using System.Collections;
+using System.IO;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
 
 [System.Serializable]
 public class writePDF : MonoBehaviour
@@ -13,7 +16,21 @@ public class writePDF : MonoBehaviour
 	public int stripsize;
 	public int numstripsinimage;
 
+	// The strip image on one page of its own size, at 6 pixels to the millimetre: a 15-note row
+	// of 248 pixels prints 41 mm wide and a 20-note row of 423 pixels 70 mm, as their paper strips.
 	public virtual IEnumerator createPDF(){
-		throw new System.NotImplementedException("[image]");
+		string pdfpath = filepath + filenamer + ".pdf";
+		PdfDocument document = new PdfDocument();
+		PdfPage page = document.AddPage();
+		page.Width = XUnit.FromMillimeter(texwidth / 6.0);
+		page.Height = XUnit.FromMillimeter(texheight / 6.0);
+		XGraphics gfx = XGraphics.FromPdfPage(page);
+		XImage image = XImage.FromStream(new MemoryStream(imagebytes));
+		gfx.DrawImage(image, 0, 0, page.Width.Point, page.Height.Point);
+		gfx.Dispose();
+		document.Save(pdfpath);
+		document.Close();
+		Application.OpenURL("file://" + pdfpath);
+		yield break;
 	}
 }

@@ -64,6 +64,8 @@ public class StartTests
 	{
 		SceneBuilder scene = TestScene.Start();
 		TouchManager tm = scene.touchManager;
+		Directory.CreateDirectory(TestScene.SaveFolder);
+		int files = Directory.GetFiles(TestScene.SaveFolder).Length;
 		tm.StartCoroutine(tm.SaveMidiNow());
 		Engine.Frame();
 		Assert.True(tm.isAlerting);
@@ -73,7 +75,7 @@ public class StartTests
 		Assert.Equal("Exporting requires valid registration, see fenberen.com", tm.statusText.text);
 		Assert.False(tm.isenabled.islic);
 		Assert.False(tm.isSavingMidi);
-		Assert.False(Directory.Exists(TestScene.SaveFolder) && Directory.GetFiles(TestScene.SaveFolder, "*.mid").Length > 0);
+		Assert.Equal(files, Directory.GetFiles(TestScene.SaveFolder).Length);
 	}
 
 	[Fact]
