@@ -346,46 +346,27 @@ public class SceneBuilder
 		am.stripInfo = Text("StripInfo", tm.strip, tm.strip.position);
 	}
 
-	// placeholder art the strip image is drawn with (row 0 of a texture is its bottom row), and the
+	// plain placeholder art of the sizes the strip image reads, and the
 	// PDF writer
 	void CreateImage()
 	{
 		AudioManager am = audioManager;
-		am.circleTex = new Texture2D(13, 13);
-		am.circleTexHole = new Texture2D(13, 13);
-		for (int x = 0; x < 13; x++)
-			for (int y = 0; y < 13; y++)
-			{
-				int d = (x - 6) * (x - 6) + (y - 6) * (y - 6);
-				if (d <= 40) am.circleTex.SetPixel(x, y, Color.black);
-				if (d <= 40 && d >= 16) am.circleTexHole.SetPixel(x, y, Color.black);
-			}
-		// a triangle pointing along the strip
+		am.circleTex = Fill(13, 13, Color.black);
+		am.circleTexHole = Fill(13, 13, Color.grey);
 		am.arrowForStrip = new Texture2D(60, 31);
-		for (int x = 0; x < 60; x++)
-			for (int y = 0; y < 31; y++)
-				if (Math.Abs(y - 15) * 60 <= 15 * (60 - x)) am.arrowForStrip.SetPixel(x, y, Color.grey);
-		// framed boxes where the instructions go
 		am.instructions_15 = new Texture2D(120, 240);
 		am.instructions_20 = new Texture2D(70, 400);
-		foreach (Texture2D box in new Texture2D[] { am.instructions_15, am.instructions_20 })
-			for (int x = 0; x < box.width; x++)
-				for (int y = 0; y < box.height; y++)
-					if (x == 0 || y == 0 || x == box.width - 1 || y == box.height - 1) box.SetPixel(x, y, Color.grey);
-		// digits 0-9, 7 by 13 pixels each, drawn as seven segments (bits a b c d e f g)
-		int[] segments = { 0x3F, 0x06, 0x5B, 0x4F, 0x66, 0x6D, 0x7D, 0x07, 0x7F, 0x6F };
 		am.stripnumbers = new Texture2D(70, 13);
-		for (int digit = 0; digit < 10; digit++)
-			for (int x = 1; x < 6; x++)
-				for (int y = 1; y < 12; y++)
-				{
-					int on = segments[digit];
-					bool top = y == 11 && (on & 1) != 0, middle = y == 6 && (on & 64) != 0, bottom = y == 1 && (on & 8) != 0;
-					bool right = x == 5 && ((y >= 6 && (on & 2) != 0) || (y <= 6 && (on & 4) != 0));
-					bool left = x == 1 && ((y >= 6 && (on & 32) != 0) || (y <= 6 && (on & 16) != 0));
-					if (top || middle || bottom || right || left) am.stripnumbers.SetPixel(7 * digit + x, y, Color.black);
-				}
 		am.writpdf = Obj("PDFWriter", null, Vector3.zero, typeof(writePDF)).GetComponent<writePDF>();
+	}
+
+	public static Texture2D Fill(int w, int h, Color c)
+	{
+		Texture2D t = new Texture2D(w, h);
+		for (int x = 0; x < w; x++)
+			for (int y = 0; y < h; y++)
+				t.SetPixel(x, y, c);
+		return t;
 	}
 
 	// the text-entry dialog (OK and Cancel buttons), and the loader screen: the strip-row prefab

@@ -47,9 +47,9 @@ public class ImageTests
 		// top row: times 0-26 at 96 px a unit from x 220; pitch 0 and its sharp 1 on the bottom line
 		Assert.True(Dark(image, 316, 207) && Dark(image, 508, 207) && Dark(image, 2716, 207));
 		Assert.True(Light(image, 316, 195) && Light(image, 436, 207) && Light(image, 604, 207));
-		// bottom row: time 30 at the top line; the note at 26 repeated as a hollow stamp at x 220
+		// bottom row: time 30 at the top line; the note at 26 repeated as a grey stamp at x 220
 		Assert.True(Dark(image, 604, 248 + 39) && Light(image, 604, 248 + 207));
-		Assert.True(Dark(image, 225, 248 + 207) && Light(image, 220, 248 + 207));
+		Assert.InRange(image.GetPixel(220, 248 + 207).Red, 100, 160);
 
 		string pdf = Path.Combine(TestScene.SaveFolder, "Tune.pdf");
 		Assert.Equal("file://" + pdf, Application.lastOpenedURL);

@@ -130,7 +130,7 @@ public class MidiTests
 	}
 
 	[Fact]
-	public void ImportMidiNow_AlertFirst_MissingPathKeepsBrowserOpen_UpARow_Cancel()
+	public void ImportMidiNow_AlertFirst_RowsWaitToBePlaced_MissingPathKeepsBrowserOpen_UpARow_Cancel()
 	{
 		SceneBuilder scene = TestScene.Start();
 		TouchManager tm = scene.touchManager;
@@ -146,7 +146,10 @@ public class MidiTests
 		tm.StartCoroutine(tm.ImportMidiNow());
 		Engine.Frames(2);
 		SceneBuilder.Click(tm.alertCamera, scene.alertManager.button2.transform);
+		Assert.True(Engine.RunUntil(() => browser.UIControls.Count > 0, 10));
+		ClickRow(browser, "..");	// rows answer only once placed
 		Assert.True(Engine.RunUntil(() => browser.haveDonePos, 600));
+		Assert.Equal(TestScene.SaveFolder + Path.DirectorySeparatorChar, tm.webBridge.wb.Path);
 		browser.uitext.text = Path.Combine(TestScene.SaveFolder, "missing.mid");
 		SceneBuilder.Click(tm.filebrowseEntryCamera, browser.button2.transform);
 		Engine.Frames(2);
