@@ -19,7 +19,6 @@ public class AlertManager : MonoBehaviour
 	public MeshRenderer button1_border;
 	public MeshRenderer button2_border;
 	public AlertButtonScript startHitObject;
-	private RaycastHit hit;
 
 	// Shows the dialog with all its buttons ready; the caller then hides the ones it doesn't offer.
 	public virtual void init(){
@@ -31,20 +30,10 @@ public class AlertManager : MonoBehaviour
 		button2_border.enabled = true;
 	}
 
-	/// <summary>
-	/// As in BrowserEntryManager.Update: a button (collider on layer 13, its AlertButtonScript on
-	/// the collider's parent) answers only when the mouse is released on the button it was pressed on.
-	/// </summary>
+	// A click on a button answers the alert with its name.
 	public virtual void Update(){
 		if (!touchManager.isAlerting) return;
-		if (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0)) return;
-		AlertButtonScript hitscript = null;
-		if (Physics.Raycast(touchManager.alertCamera.ScreenPointToRay(Input.mousePosition), out hit, 200, 1 << 13))
-			hitscript = hit.collider.transform.parent.gameObject.GetComponent<AlertButtonScript>();
-		if (Input.GetMouseButtonDown(0)) startHitObject = hitscript;
-		else if (hitscript && startHitObject == hitscript){
-			TouchManager.alertResult = hitscript.buttonName;
-			startHitObject = null;
-		}
+		AlertButtonScript button = AlertButtonScript.clicked(touchManager.alertCamera, ref startHitObject);
+		if (button) TouchManager.alertResult = button.buttonName;
 	}
 }

@@ -9,7 +9,6 @@ public class HelpManager : MonoBehaviour
 	public TouchManager touchManager;
 	public TextMesh versionText;
 	public AlertButtonScript startHitObject;
-	private RaycastHit hit;
 
 	public virtual void InitUI(){
 		startHitObject = null;
@@ -18,14 +17,7 @@ public class HelpManager : MonoBehaviour
 
 	public virtual void Update(){
 		if (!touchManager.isHelping) return;
-		if (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0)) return;
-		AlertButtonScript hitscript = null;
-		if (Physics.Raycast(touchManager.helpCamera.ScreenPointToRay(Input.mousePosition), out hit, 200, 1 << 13))
-			hitscript = hit.collider.transform.parent.gameObject.GetComponent<AlertButtonScript>();
-		if (Input.GetMouseButtonDown(0)) startHitObject = hitscript;
-		else if (hitscript && startHitObject == hitscript){
-			TouchManager.helpResult = hitscript.buttonName;
-			startHitObject = null;
-		}
+		AlertButtonScript button = AlertButtonScript.clicked(touchManager.helpCamera, ref startHitObject);
+		if (button) TouchManager.helpResult = button.buttonName;
 	}
 }

@@ -10,7 +10,6 @@ public class KeyboardEntryManager : MonoBehaviour
 	public AlertButtonScript cancelButton;
 	public AlertButtonScript startHitObject;
 	public string enteredText = string.Empty;
-	private RaycastHit hit;
 
 	// Shows the dialog with the text to edit; the answer is left in TouchManager.keyboardEntryResult.
 	public virtual void init(string filename){
@@ -41,15 +40,8 @@ public class KeyboardEntryManager : MonoBehaviour
 			finishEntry("Cancel");
 			return;
 		}
-		if (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0)) return;
-		AlertButtonScript hitscript = null;
-		if (Physics.Raycast(touchManager.keyboardEntryCamera.ScreenPointToRay(Input.mousePosition), out hit, 200, 1 << 13))
-			hitscript = hit.collider.transform.parent.gameObject.GetComponent<AlertButtonScript>();
-		if (Input.GetMouseButtonDown(0)) startHitObject = hitscript;
-		else if (hitscript && startHitObject == hitscript){
-			startHitObject = null;
-			finishEntry(hitscript.buttonName);
-		}
+		AlertButtonScript button = AlertButtonScript.clicked(touchManager.keyboardEntryCamera, ref startHitObject);
+		if (button) finishEntry(button.buttonName);
 	}
 
 	// OK hands the text over in TouchManager.keyboardEntryText; Cancel leaves it as it was.

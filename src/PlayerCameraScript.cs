@@ -24,7 +24,6 @@ public class PlayerCameraScript : MonoBehaviour
 	public float pinSpacing = 0.5f;		//distance between two pitch rows of pins
 	public List<Transform> pins;
 	public AlertButtonScript startHitObject;
-	private RaycastHit hit;
 
 	// A web player loads the strip of the link (LoadStripFromURL sets up buttons and pins itself).
 	public virtual IEnumerator InitPlayer(bool isWeb, string link){
@@ -70,21 +69,15 @@ public class PlayerCameraScript : MonoBehaviour
 
 	public virtual void Update(){
 		if (!touchManager.isPlaying) return;
-		if (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0)) return;
-		AlertButtonScript hitscript = null;
-		if (Physics.Raycast(touchManager.playerCamera.ScreenPointToRay(Input.mousePosition), out hit, 200, 1 << 13))
-			hitscript = hit.collider.transform.parent.gameObject.GetComponent<AlertButtonScript>();
-		if (Input.GetMouseButtonDown(0)) startHitObject = hitscript;
-		else if (hitscript && startHitObject == hitscript){
-			startHitObject = null;
-			if (hitscript.buttonName == "Play"){
-				if (touchManager.timelinePlaying) touchManager.doTimelinePlay = false;
-				else{
-					touchManager.doTimelinePlay = true;
-					touchManager.StartCoroutine(touchManager.PlayTimeline());
-				}
+		AlertButtonScript button = AlertButtonScript.clicked(touchManager.playerCamera, ref startHitObject);
+		if (!button) return;
+		if (button.buttonName == "Play"){
+			if (touchManager.timelinePlaying) touchManager.doTimelinePlay = false;
+			else{
+				touchManager.doTimelinePlay = true;
+				touchManager.StartCoroutine(touchManager.PlayTimeline());
 			}
-			else TouchManager.playerResult = hitscript.buttonName;
 		}
+		else TouchManager.playerResult = button.buttonName;
 	}
 }

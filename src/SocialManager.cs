@@ -17,7 +17,6 @@ public class SocialManager : MonoBehaviour
 	public GameObject doneButton;
 	public string link;
 	public AlertButtonScript startHitObject;
-	private RaycastHit hit;
 
 	public virtual IEnumerator InitUI(){
 		Strip strip = audioManager.currentStrip;
@@ -38,14 +37,7 @@ public class SocialManager : MonoBehaviour
 
 	public virtual void Update(){
 		if (!touchManager.isSharing) return;
-		if (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0)) return;
-		AlertButtonScript hitscript = null;
-		if (Physics.Raycast(touchManager.sharingCamera.ScreenPointToRay(Input.mousePosition), out hit, 200, 1 << 13))
-			hitscript = hit.collider.transform.parent.gameObject.GetComponent<AlertButtonScript>();
-		if (Input.GetMouseButtonDown(0)) startHitObject = hitscript;
-		else if (hitscript && startHitObject == hitscript){
-			TouchManager.socialResult = hitscript.buttonName;
-			startHitObject = null;
-		}
+		AlertButtonScript button = AlertButtonScript.clicked(touchManager.sharingCamera, ref startHitObject);
+		if (button) TouchManager.socialResult = button.buttonName;
 	}
 }
