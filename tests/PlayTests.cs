@@ -29,9 +29,12 @@ public class PlayTests
 		SceneBuilder scene = StripWithNotes(out Ear ear);
 		TouchManager tm = scene.touchManager;
 		scene.audioManager.currentStrip.doLoop = 0;
+		UIButton playButton = tm.PlayButton.GetComponent<UIButton>();
+		playButton.isActive = true;
 		Play(tm);
 		Assert.True(Engine.RunUntil(() => !tm.timelinePlaying, 300));
 		Assert.Equal(new[] { 0, 4, 7 }, ear.heard);
+		Assert.Equal(tm.baseButtonColor, playButton.renderer.material.color);	//the play button shows it stopped
 
 		scene.audioManager.currentStrip.doLoop = 1;
 		ear.heard.Clear();
