@@ -55,6 +55,20 @@ public class SceneBuilder
 		return Obj(name, parent, position, typeof(TextMesh)).GetComponent<TextMesh>();
 	}
 
+	// a dialog button: a collider on layer 13 (recoloured by SetVColor) under its AlertButtonScript,
+	// with a label
+	public static Transform Button(string objectName, string buttonName, string label, Transform parent, Vector3 position, out TextMesh text)
+	{
+		Transform go = Obj(objectName, parent, position, typeof(AlertButtonScript));
+		go.GetComponent<AlertButtonScript>().buttonName = buttonName;
+		text = Text("text", go, position);
+		text.text = label;
+		Transform hit = Shape("hit", go, position, new Vector3(4, 1, 2), true);
+		hit.gameObject.layer = 13;
+		hit.gameObject.AddComponent<SetVColor>();
+		return go;
+	}
+
 	// orthographic camera looking down, covering a viewport rect of the screen
 	public static Camera Cam(string name, Vector3 position, float size, Rect rect, bool enabled)
 	{
@@ -229,12 +243,10 @@ public class SceneBuilder
 		al.bodyText1 = Text("Body1", al.transform, new Vector3(1000, 0, 1));
 		for (int i = 0; i < 3; i++)
 		{
-			Transform go = Obj("button" + i, al.transform, new Vector3(994 + 6 * i, 0, -5), typeof(AlertButtonScript));
-			Transform hit = Shape("hit", go, go.position, new Vector3(4, 1, 2), true);
-			hit.gameObject.layer = 13;
-			hit.gameObject.AddComponent<SetVColor>();
+			TextMesh text;
+			Transform go = Button("button" + i, string.Empty, string.Empty, al.transform, new Vector3(994 + 6 * i, 0, -5), out text);
 			typeof(AlertManager).GetField("button" + i).SetValue(al, go.GetComponent<AlertButtonScript>());
-			typeof(AlertManager).GetField("button" + i + "txt").SetValue(al, Text("text", go, go.position));
+			typeof(AlertManager).GetField("button" + i + "txt").SetValue(al, text);
 			typeof(AlertManager).GetField("button" + i + "_border").SetValue(al, Shape("border", go, go.position, One, false).GetComponent<MeshRenderer>());
 			if (i < 2) typeof(AlertManager).GetField("button" + i + "go").SetValue(al, go.gameObject);
 		}
@@ -257,16 +269,9 @@ public class SceneBuilder
 	{
 		TouchManager tm = touchManager;
 		AudioManager am = audioManager;
+		TextMesh text;
 		Func<string, string, Transform, Vector3, Transform> button = (name, label, parent, position) =>
-		{
-			Transform go = Obj(parent.name.Replace("Screen", "") + label + "Button", parent, position, typeof(AlertButtonScript));
-			go.GetComponent<AlertButtonScript>().buttonName = name;
-			Text("text", go, position).text = label;
-			Transform hit = Shape("hit", go, position, new Vector3(4, 1, 2), true);
-			hit.gameObject.layer = 13;
-			hit.gameObject.AddComponent<SetVColor>();
-			return go;
-		};
+			Button(parent.name.Replace("Screen", "") + label + "Button", name, label, parent, position, out text);
 		am.databaseAccess = Obj("DatabaseAccess", null, Vector3.zero, typeof(DatabaseAccess)).GetComponent<DatabaseAccess>();
 		Serialized(am.databaseAccess);
 		tm.urlhandler = Obj("URLHandler", null, Vector3.zero, typeof(URLHandler)).GetComponent<URLHandler>();
@@ -385,10 +390,8 @@ public class SceneBuilder
 		string[] entryButtons = { "OK", "Cancel" };
 		for (int i = 0; i < 2; i++)
 		{
-			Transform go = Obj(entryButtons[i] + "Button", ke.transform, new Vector3(5003 - 6 * i, 0, -5), typeof(AlertButtonScript));
-			go.GetComponent<AlertButtonScript>().buttonName = entryButtons[i];
-			Text("text", go, go.position).text = entryButtons[i];
-			Shape("hit", go, go.position, new Vector3(4, 1, 2), true).gameObject.layer = 13;
+			TextMesh text;
+			Transform go = Button(entryButtons[i] + "Button", entryButtons[i], entryButtons[i], ke.transform, new Vector3(5003 - 6 * i, 0, -5), out text);
 			typeof(KeyboardEntryManager).GetField(entryButtons[i].ToLower() + "Button").SetValue(ke, go.GetComponent<AlertButtonScript>());
 		}
 
@@ -407,14 +410,9 @@ public class SceneBuilder
 		string[] loaderButtonNames = { "Cancel", "AutoSave", "", "Load", "Preview" };
 		for (int i = 0; i < loaderButtons.Length; i++)
 		{
-			Transform go = Obj("loading_" + loaderButtons[i] + "button", tm.LoadDialog, new Vector3(3988 + 6 * i, 1, -8.5f), typeof(AlertButtonScript));
-			go.GetComponent<AlertButtonScript>().buttonName = loaderButtonNames[i];
+			TextMesh text;
+			Transform go = Button("loading_" + loaderButtons[i] + "button", loaderButtonNames[i], loaderButtonNames[i], tm.LoadDialog, new Vector3(3988 + 6 * i, 1, -8.5f), out text);
 			typeof(TouchManager).GetField("loading_" + loaderButtons[i] + "button").SetValue(tm, go);
-			if (i == 2) continue;
-			Text("text", go, go.position).text = loaderButtonNames[i];
-			Transform hit = Shape("hit", go, go.position, new Vector3(4, 1, 2), true);
-			hit.gameObject.layer = 13;
-			hit.gameObject.AddComponent<SetVColor>();
 		}
 		tm.fileCount = Text("FileCount", tm.loading_totalbutton, tm.loading_totalbutton.position);
 		FileLoadCameraScript fl = tm.filloadscript = tm.loadingCamera.gameObject.AddComponent<FileLoadCameraScript>();
@@ -455,15 +453,13 @@ public class SceneBuilder
 		be.vectorButtonList = new TriggerVectorRedraw[3];
 		for (int i = 0; i < 3; i++)
 		{
-			Transform go = Obj("button" + i, be.transform, new Vector3(5994 + 6 * i, 0, -8), typeof(AlertButtonScript));
-			go.GetComponent<AlertButtonScript>().buttonName = names[i];
-			Transform hit = Shape("hit", go, go.position, new Vector3(4, 1, 2), true);
-			hit.gameObject.layer = 13;
-			typeof(BrowserEntryManager).GetField("button" + i + "v").SetValue(be, hit.gameObject.AddComponent<SetVColor>());
-			be.vectorButtonList[i] = hit.gameObject.AddComponent<TriggerVectorRedraw>();
+			TextMesh label;
+			Transform go = Button("button" + i, names[i], names[i], be.transform, new Vector3(5994 + 6 * i, 0, -8), out label);
+			SetVColor hitColor = null;
+			foreach (Transform child in go) if (child.GetComponent<SetVColor>()) hitColor = child.GetComponent<SetVColor>();
+			typeof(BrowserEntryManager).GetField("button" + i + "v").SetValue(be, hitColor);
+			be.vectorButtonList[i] = hitColor.gameObject.AddComponent<TriggerVectorRedraw>();
 			typeof(BrowserEntryManager).GetField("button" + i).SetValue(be, go.GetComponent<AlertButtonScript>());
-			TextMesh label = Text("text", go, go.position);
-			label.text = names[i];
 			typeof(BrowserEntryManager).GetField("button" + i + "txt").SetValue(be, label);
 			typeof(BrowserEntryManager).GetField("button" + i + "go").SetValue(be, go.gameObject);
 			typeof(BrowserEntryManager).GetField("button" + i + "_border").SetValue(be, Shape("border", go, go.position, One, false).GetComponent<MeshRenderer>());

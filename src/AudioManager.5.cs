@@ -113,6 +113,15 @@ public partial class AudioManager : MonoBehaviour
         stripLength=getEndTimeRangeClamped();
     }
 
+    // The save folder: Documents/MusicBoxComposer/, the persistent data path in the Mac store build.
+    public virtual string saveFolder()
+    {
+        string folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+        if (touchManager.isMacStore) folder = Application.persistentDataPath + "/";
+        if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
+        return folder;
+    }
+
     // The autosave slot; the dirty flag is stored with the strip.
     public virtual bool SaveStripToPrefs(int index)
     {
@@ -161,10 +170,7 @@ public partial class AudioManager : MonoBehaviour
     public virtual void SaveStripToFile(string fileName, bool isTemp)
     {
         System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
-        string folder = string.Empty;
-        if (touchManager.isMacStore) folder = Application.persistentDataPath + "/";
-        else folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
-        if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
+        string folder = saveFolder();
         if (!isTemp) fileName = fileName + ".mbc";
 
         // Text fields are kept to one line each.
@@ -198,9 +204,7 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual void LoadStripFromFile(string fileName, int stripIndex)
     {
-        string folder = string.Empty;
-        if (touchManager.isMacStore) folder = Application.persistentDataPath + "/";
-        else folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
+        string folder = saveFolder();
         string path = folder + fileName + ".mbc";
         if (!System.IO.File.Exists(path))
         {
@@ -301,7 +305,8 @@ public partial class AudioManager : MonoBehaviour
                 note.isIllegal = parts[5] != "0";
                 strip.addNote(note);
             }
-        }    }
+        }
+    }
 
     /// <summary>
     /// Writes "fileName.mid" to the save folder: one track, one note per live note, its number
@@ -311,10 +316,7 @@ public partial class AudioManager : MonoBehaviour
     /// </summary>
     public virtual IEnumerator SaveMIDI(string fileName)
     {
-        string folder = string.Empty;
-        if (touchManager.isMacStore) folder = Application.persistentDataPath + "/";
-        else folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/MusicBoxComposer/";
-        if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
+        string folder = saveFolder();
 
         int[] midiNotes = getMidiNotes();
         float speed = Mathf.Abs(currentStrip.beatsPerMinute);
