@@ -48,7 +48,7 @@ public static class Program
 		bool loaded = false;
 		tm.StartCoroutine(tm.showPlayer(true));
 		Engine.Frame();
-		tm.StartCoroutine(Loaded(pc.InitPlayer(true, link), () => loaded = true));
+		tm.StartCoroutine(SceneBuilder.Track(pc.InitPlayer(true, link), () => loaded = true));
 		for (int frame = 0; frame < 5000 && !loaded; frame++)
 		{
 			Thread.Sleep(1);
@@ -61,11 +61,5 @@ public static class Program
 		SceneBuilder.Click(tm.playerCamera, pc.closeButton);
 		Engine.Frames(2);
 		Console.WriteLine("player closed: " + TouchManager.playerResult);
-	}
-
-	static System.Collections.IEnumerator Loaded(System.Collections.IEnumerator routine, Action done)
-	{
-		yield return routine;
-		done();
 	}
 }

@@ -489,7 +489,8 @@ public class SceneBuilder
 		Engine.RunUntil(() => done, maxFrames);
 	}
 
-	static IEnumerator Track(IEnumerator routine, Action finished)
+	// runs the routine, then says it has finished
+	public static IEnumerator Track(IEnumerator routine, Action finished)
 	{
 		yield return routine;
 		finished();

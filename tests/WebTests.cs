@@ -49,15 +49,9 @@ public class WebTests
 	static string Share(SceneBuilder scene, int allowEditing)
 	{
 		bool done = false;
-		scene.touchManager.StartCoroutine(Then(scene.audioManager.uploadStrip(allowEditing, 0, 1, 0, "", "", "", "", scene.audioManager.currentStrip.name), () => done = true));
+		scene.touchManager.StartCoroutine(SceneBuilder.Track(scene.audioManager.uploadStrip(allowEditing, 0, 1, 0, "", "", "", "", scene.audioManager.currentStrip.name), () => done = true));
 		Wait(() => done);
 		return Server.url + "?" + scene.audioManager.lastUniqueKey;
-	}
-
-	static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action done)
-	{
-		yield return routine;
-		done();
 	}
 
 	[Fact]
@@ -109,7 +103,7 @@ public class WebTests
 		Assert.Equal(("Mine", 2, ""), (am.currentStrip.name, am.currentStrip.getValidNoteCount(), tm.lastUniqueKeyLoaded));
 
 		bool done = false;
-		tm.StartCoroutine(Then(am.LoadStripFromURL(Server.url + "?0000000000"), () => done = true));
+		tm.StartCoroutine(SceneBuilder.Track(am.LoadStripFromURL(Server.url + "?0000000000"), () => done = true));
 		Wait(() => done);
 		Assert.Equal(("Invalid music strip key", "", 0), (am.currentStrip.name, am.currentStrip.credits, am.currentStrip.getValidNoteCount()));
 	}
@@ -146,7 +140,7 @@ public class WebTests
 		tm.StartCoroutine(tm.showPlayer(true));
 		Engine.Frame();
 		bool loaded = false;
-		tm.StartCoroutine(Then(pc.InitPlayer(true, link), () => loaded = true));
+		tm.StartCoroutine(SceneBuilder.Track(pc.InitPlayer(true, link), () => loaded = true));
 		Wait(() => loaded);
 		Assert.Equal(("Shared tune", 2), (pc.titleText.text, pc.pins.Count));
 		Assert.False(pc.editButton.gameObject.activeInHierarchy);
@@ -176,7 +170,7 @@ public class WebTests
 		tm.StartCoroutine(tm.showPlayer(true));
 		Engine.Frame();
 		bool loaded = false;
-		tm.StartCoroutine(Then(pc.InitPlayer(true, link), () => loaded = true));
+		tm.StartCoroutine(SceneBuilder.Track(pc.InitPlayer(true, link), () => loaded = true));
 		Wait(() => loaded);
 		Assert.True(pc.editButton.gameObject.activeInHierarchy);
 		SceneBuilder.Click(tm.playerCamera, pc.editButton);
