@@ -304,7 +304,7 @@ public class SceneBuilder
 		pc.creditsText = Text("Credits", player, new Vector3(8000, 0, 7));
 		pc.pinHolder = Obj("Pins", player, new Vector3(7988, 0, -4));
 		pc.pinPrefab = Shape("PinPrefab", GameObject.Find("Prefabs").transform, new Vector3(0, -1000, 0), new Vector3(0.3f, 0.3f, 0.3f), false);
-		pc.playButton = button("Play", "Play", player, new Vector3(7994, 0, -8));
+		button("Play", "Play", player, new Vector3(7994, 0, -8));
 		pc.editButton = button("DoEdit", "Edit", Obj("EditGroup", player, new Vector3(8000, 0, -8)), new Vector3(8000, 0, -8));
 		pc.closeButton = button("DoClose", "Close", player, new Vector3(8006, 0, -8));
 	}
@@ -391,8 +391,7 @@ public class SceneBuilder
 		for (int i = 0; i < 2; i++)
 		{
 			TextMesh text;
-			Transform go = Button(entryButtons[i] + "Button", entryButtons[i], entryButtons[i], ke.transform, new Vector3(5003 - 6 * i, 0, -5), out text);
-			typeof(KeyboardEntryManager).GetField(entryButtons[i].ToLower() + "Button").SetValue(ke, go.GetComponent<AlertButtonScript>());
+			Button(entryButtons[i] + "Button", entryButtons[i], entryButtons[i], ke.transform, new Vector3(5003 - 6 * i, 0, -5), out text);
 		}
 
 		tm.LoadDialog = Obj("LoadDialog", null, new Vector3(4000, 0, 0), typeof(ManageLoaderStrips));

@@ -6,8 +6,6 @@ public class KeyboardEntryManager : MonoBehaviour
 	public TouchManager touchManager;
 	public TextMesh titleText;
 	public TextMesh entryText;
-	public AlertButtonScript okButton;
-	public AlertButtonScript cancelButton;
 	public AlertButtonScript startHitObject;
 	public string enteredText = string.Empty;
 

@@ -14,7 +14,6 @@ public class PlayerCameraScript : MonoBehaviour
 	public AudioManager audioManager;
 	public Transform editButton;
 	public Transform closeButton;
-	public Transform playButton;
 	public bool haveSetStripData;
 	public bool isWebPlayer;			//the strip came from a link, so editing needs its maker's leave
 	public TextMesh titleText;

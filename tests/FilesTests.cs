@@ -220,7 +220,7 @@ public class FilesTests
 		Engine.Frame();
 		Assert.True(tm.isKeyboardEntering);
 		Engine.Type("Fresh");
-		SceneBuilder.Click(tm.keyboardEntryCamera, tm.keyboardEntryManager.okButton.transform);
+		SceneBuilder.Click(tm.keyboardEntryCamera, GameObject.Find("OKButton").transform);
 		Engine.Frames(2);
 		Assert.Equal("Fresh", scene.audioManager.currentStrip.name);
 		Assert.True(File.Exists(SavedFile("Fresh")));

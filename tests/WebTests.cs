@@ -145,7 +145,7 @@ public class WebTests
 		Assert.Equal(("Shared tune", 2), (pc.titleText.text, pc.pins.Count));
 		Assert.False(pc.editButton.gameObject.activeInHierarchy);
 		Assert.True(pc.closeButton.gameObject.activeInHierarchy);
-		SceneBuilder.Click(tm.playerCamera, pc.playButton);
+		SceneBuilder.Click(tm.playerCamera, GameObject.Find("PlayerPlayButton").transform);
 		Engine.Frame();
 		Assert.True(tm.timelinePlaying && tm.isPlaying);
 

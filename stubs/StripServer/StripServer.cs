@@ -46,7 +46,7 @@ public class StripServer
 		Thread.Sleep(Timeout.Infinite);
 	}
 
-	// Answers requests on a background thread until Stop.
+	// Answers requests on a background thread while the process runs.
 	public void Start()
 	{
 		listener.Start();
@@ -57,17 +57,11 @@ public class StripServer
 				HttpListenerContext context;
 				try { context = listener.GetContext(); }
 				catch (HttpListenerException) { return; }
-				catch (ObjectDisposedException) { return; }
 				Answer(context);
 			}
 		});
 		thread.IsBackground = true;
 		thread.Start();
-	}
-
-	public void Stop()
-	{
-		listener.Close();
 	}
 
 	void Answer(HttpListenerContext context)

@@ -19,17 +19,10 @@ namespace UnityEngine
 		internal float[] data;
 		int _samples;
 		int _channels;
-		int _frequency;
+		internal int frequency;
 
 		public int samples { get { return _samples; } }
 		public int channels { get { return _channels; } }
-		public int frequency { get { return _frequency; } }
-
-		// Length in seconds.
-		public float length
-		{
-			get { return _frequency > 0 ? (float)_samples / _frequency : 0f; }
-		}
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
@@ -39,7 +32,7 @@ namespace UnityEngine
 			clip.name = name;
 			clip._samples = lengthSamples;
 			clip._channels = channels;
-			clip._frequency = frequency;
+			clip.frequency = frequency;
 			clip.data = new float[lengthSamples * channels];
 			return clip;
 		}
@@ -55,17 +48,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Fills data (interleaved) from sample frame offsetSamples on; past the end it wraps to the start.
-		public bool GetData(float[] data, int offsetSamples)
-		{
-			if (this.data.Length == 0)
-				return false;
-			int start = offsetSamples * _channels;
-			for (int i = 0; i < data.Length; i++)
-				data[i] = this.data[Wrap(start + i)];
-			return true;
-		}
-
 		int Wrap(int i)
 		{
 			i %= data.Length;
@@ -75,52 +57,21 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1f;
-		public float pitch = 1f;
-
 		// One sound in progress: position in sample frames of the clip.
 		internal class Voice
 		{
 			public AudioClip clip;
 			public double position;
-			public float volumeScale;
-			public bool oneShot;
 		}
 
 		internal List<Voice> voices = new List<Voice>();
 
-		public bool isPlaying
-		{
-			get { return voices.Count > 0; }
-		}
-
-		// Starts clip from the beginning, replacing the clip started by an earlier Play.
-		public void Play()
-		{
-			voices.RemoveAll(v => !v.oneShot);
-			if (clip == null)
-				return;
-			voices.Add(new Voice { clip = clip, position = 0, volumeScale = 1f, oneShot = false });
-		}
-
+		// Plays clip on top of whatever this source is already playing.
 		public void PlayOneShot(AudioClip clip)
 		{
-			PlayOneShot(clip, 1f);
-		}
-
-		// Plays clip on top of whatever this source is already playing.
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
 			if (clip == null)
 				return;
-			voices.Add(new Voice { clip = clip, position = 0, volumeScale = volumeScale, oneShot = true });
-		}
-
-		// Stops everything this source plays, one-shots included.
-		public void Stop()
-		{
-			voices.Clear();
+			voices.Add(new Voice { clip = clip, position = 0 });
 		}
 
 		// Adds this source's voices into out (interleaved stereo, frames frames) and advances them.
@@ -131,9 +82,8 @@ namespace UnityEngine
 				Voice v = voices[vi];
 				AudioClip c = v.clip;
 				int ch = c.channels;
-				double step = (double)c.frequency * pitch / outputRate;
-				float gain = volume * v.volumeScale;
-				bool finished = c.samples == 0 || step <= 0;
+				double step = (double)c.frequency / outputRate;
+				bool finished = c.samples == 0;
 				for (int i = 0; i < frames && !finished; i++)
 				{
 					int frame = (int)v.position;
@@ -149,8 +99,8 @@ namespace UnityEngine
 					float right = left;
 					if (ch > 1)
 						right = c.data[frame * ch + 1] + (c.data[next * ch + 1] - c.data[frame * ch + 1]) * t;
-					output[i * 2] += left * gain;
-					output[i * 2 + 1] += right * gain;
+					output[i * 2] += left;
+					output[i * 2 + 1] += right;
 					v.position += step;
 				}
 				if (finished || v.position >= c.samples)

@@ -6,10 +6,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
-		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor;
 
 		// Normalised viewport rectangle on the screen.
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
@@ -37,16 +33,6 @@ namespace UnityEngine
 		public Rect pixelRect
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-		}
-
-		public int pixelWidth
-		{
-			get { return (int)pixelRect.width; }
-		}
-
-		public int pixelHeight
-		{
-			get { return (int)pixelRect.height; }
 		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)

@@ -17,11 +17,6 @@ namespace UnityEngine
 		{
 			get { return Engine.deltaTime; }
 		}
-
-		public static int frameCount
-		{
-			get { return Engine.frameCount; }
-		}
 	}
 
 	public static class Screen
@@ -38,10 +33,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public int tapCount;
 	}
 
 	// Held buttons and keys stay until released; Down/Up edges and inputString last for one frame.
@@ -53,7 +44,6 @@ namespace UnityEngine
 		internal static HashSet<int> buttonsUp = new HashSet<int>();
 		internal static HashSet<KeyCode> heldKeys = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		internal static HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 		internal static string typed = "";
 
 		public static Vector3 mousePosition
@@ -69,11 +59,6 @@ namespace UnityEngine
 		public static bool anyKey
 		{
 			get { return heldKeys.Count > 0 || heldButtons.Count > 0; }
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return keysDown.Count > 0 || buttonsDown.Count > 0; }
 		}
 
 		public static bool GetMouseButton(int button)
@@ -99,11 +84,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return keysDown.Contains(key);
-		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return keysUp.Contains(key);
 		}
 	}
 
@@ -148,7 +128,7 @@ namespace UnityEngine
 		public const int DefaultScreenHeight = 768;
 
 		// Simulated seconds per frame.
-		public static float deltaTime = DefaultDeltaTime;
+		internal static float deltaTime = DefaultDeltaTime;
 
 		internal static double time;
 		internal static int frameCount;
@@ -279,7 +259,6 @@ namespace UnityEngine
 			Input.buttonsUp.Clear();
 			Input.heldKeys.Clear();
 			Input.keysDown.Clear();
-			Input.keysUp.Clear();
 			Input.typed = "";
 		}
 
@@ -320,7 +299,6 @@ namespace UnityEngine
 			Input.buttonsDown.Clear();
 			Input.buttonsUp.Clear();
 			Input.keysDown.Clear();
-			Input.keysUp.Clear();
 			foreach (InputEvent e in pendingInput)
 			{
 				if (e.isMouse)
@@ -334,8 +312,8 @@ namespace UnityEngine
 				{
 					if (e.down && Input.heldKeys.Add(e.key))
 						Input.keysDown.Add(e.key);
-					else if (!e.down && Input.heldKeys.Remove(e.key))
-						Input.keysUp.Add(e.key);
+					else if (!e.down)
+						Input.heldKeys.Remove(e.key);
 				}
 			}
 			pendingInput.Clear();

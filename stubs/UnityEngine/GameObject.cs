@@ -21,10 +21,6 @@ namespace UnityEngine
 
 		bool selfActive = true;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, new Transform())
 		{
 		}
@@ -59,13 +55,6 @@ namespace UnityEngine
 				}
 				return true;
 			}
-		}
-
-		[Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
-		public bool active
-		{
-			get { return activeSelf; }
-			set { SetActive(value); }
 		}
 
 		// Deactivating stops the coroutines of every behaviour that is no longer active in the hierarchy.

@@ -81,11 +81,6 @@ namespace UnityEngine
 			return (int)Math.Floor(f);
 		}
 
-		public static float Ceil(float f)
-		{
-			return (float)Math.Ceiling(f);
-		}
-
 		public static int CeilToInt(float f)
 		{
 			return (int)Math.Ceiling(f);
@@ -96,22 +91,6 @@ namespace UnityEngine
 		public static bool Approximately(float a, float b)
 		{
 			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-		}
-
-		// t is clamped to 0..1.
-		public static float Lerp(float a, float b, float t)
-		{
-			return a + (b - a) * Clamp01(t);
-		}
-
-		public static float Sqrt(float f)
-		{
-			return (float)Math.Sqrt(f);
-		}
-
-		public static float Sin(float f)
-		{
-			return (float)Math.Sin(f);
 		}
 	}
 }

@@ -45,11 +45,6 @@ namespace UnityEngine
 			Set(key, value);
 		}
 
-		public static int GetInt(string key)
-		{
-			return GetInt(key, 0);
-		}
-
 		public static int GetInt(string key, int defaultValue)
 		{
 			object v = Get(key);
@@ -59,11 +54,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value)
 		{
 			Set(key, value);
-		}
-
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
 		}
 
 		public static float GetFloat(string key, float defaultValue)
@@ -77,40 +67,10 @@ namespace UnityEngine
 			Set(key, value ?? "");
 		}
 
-		public static string GetString(string key)
-		{
-			return GetString(key, "");
-		}
-
 		public static string GetString(string key, string defaultValue)
 		{
 			object v = Get(key);
 			return v is string ? (string)v : defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Get(key) != null;
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Load();
-			if (prefs.Remove(key))
-				Write();
-		}
-
-		public static void DeleteAll()
-		{
-			Load();
-			prefs.Clear();
-			Write();
-		}
-
-		public static void Save()
-		{
-			Load();
-			Write();
 		}
 
 		static object Get(string key)
@@ -223,16 +183,6 @@ namespace UnityEngine
 		public static void Log(object message)
 		{
 			Console.WriteLine(message);
-		}
-
-		public static void LogWarning(object message)
-		{
-			Console.Error.WriteLine("Warning: " + message);
-		}
-
-		public static void LogError(object message)
-		{
-			Console.Error.WriteLine("Error: " + message);
 		}
 	}
 

@@ -15,18 +15,11 @@ namespace UnityEngine
 			float length = (float)Math.Sqrt(direction.x * direction.x + direction.y * direction.y + direction.z * direction.z);
 			this.direction = length == 0f ? direction : new Vector3(direction.x / length, direction.y / length, direction.z / length);
 		}
-
-		public Vector3 GetPoint(float distance)
-		{
-			return origin + direction * distance;
-		}
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
 
 		public Transform transform
 		{
@@ -57,8 +50,6 @@ namespace UnityEngine
 						nearest = distance;
 						found = true;
 						hitInfo.collider = box;
-						hitInfo.distance = distance;
-						hitInfo.point = ray.GetPoint(distance);
 					}
 				}
 			}

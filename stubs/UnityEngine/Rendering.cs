@@ -70,21 +70,13 @@ namespace UnityEngine
 
 		public Color color
 		{
-			get { return GetColor("_Color"); }
+			get { return colors["_Color"]; }
 			set { SetColor("_Color", value); }
 		}
 
 		public void SetColor(string propertyName, Color value)
 		{
 			colors[MainName(propertyName)] = value;
-		}
-
-		public Color GetColor(string propertyName)
-		{
-			Color c;
-			if (colors.TryGetValue(MainName(propertyName), out c))
-				return c;
-			return new Color(0f, 0f, 0f, 0f);
 		}
 
 		static string MainName(string propertyName)
@@ -206,15 +198,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text = "";
-
-		public TextAsset()
-		{
-		}
-
-		public TextAsset(string text)
-		{
-			this.text = text;
-		}
 	}
 
 	public static class RenderSettings

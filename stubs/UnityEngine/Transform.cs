@@ -91,16 +91,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount
-		{
-			get { return children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			return Divide(position - this.position, lossyScale);

@@ -102,22 +102,6 @@ namespace UnityEngine
 			get { return (float)Math.Sqrt(x * x + y * y + z * z); }
 		}
 
-		public Vector3 normalized
-		{
-			get
-			{
-				float m = magnitude;
-				if (m > 1E-05f)
-					return this / m;
-				return zero;
-			}
-		}
-
-		public static float Distance(Vector3 a, Vector3 b)
-		{
-			return (a - b).magnitude;
-		}
-
 		// t is clamped to 0..1.
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
 		{
@@ -230,7 +214,6 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }

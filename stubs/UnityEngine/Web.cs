@@ -149,7 +149,6 @@ namespace UnityEngine
 			public string value;
 			public byte[] contents;
 			public string fileName;
-			public string mimeType;
 		}
 
 		List<Field> fields = new List<Field>();
@@ -164,10 +163,10 @@ namespace UnityEngine
 			AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 
-		// Without a file name the part is named "<fieldName>.dat"; without a type it is application/octet-stream.
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+		// The part is sent as application/octet-stream.
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
 		{
-			fields.Add(new Field { name = fieldName, contents = contents ?? new byte[0], fileName = fileName ?? fieldName + ".dat", mimeType = mimeType ?? "application/octet-stream" });
+			fields.Add(new Field { name = fieldName, contents = contents, fileName = fileName });
 		}
 
 		internal HttpContent BuildContent()
@@ -183,7 +182,7 @@ namespace UnityEngine
 				else
 				{
 					part = new ByteArrayContent(f.contents);
-					part.Headers.ContentType = MediaTypeHeaderValue.Parse(f.mimeType);
+					part.Headers.ContentType = MediaTypeHeaderValue.Parse("application/octet-stream");
 				}
 				// Content-Disposition: form-data; name="..."[; filename="..."]
 				ContentDispositionHeaderValue disposition = new ContentDispositionHeaderValue("form-data");
