@@ -72,14 +72,15 @@ public partial class AudioManager : MonoBehaviour
 						// of 260 allows ten rows of 26 units.
 						lb = Mathf.Clamp(mt.getEndTimeRangeClamped() - 0.25f, 0.01f, Mathf.Min(mt.currentStrip.stripLength, (float)260));
 						// The divisor is a hair above 26, so an end time of exactly 26 still needs
-						// one row, not two. Because lb is clamped to at most 260 (and 465 for the
-						// wider strips), lc is never more than 10.
+						// one row, not two. Because lb is clamped to at most 260, lc is never more
+						// than 10 (11 for the wider strips, clamped at 465).
 						lc = Mathf.CeilToInt(lb / 26.0001f);
 					}
 					else
 					{
 						lb = Mathf.Clamp(mt.getEndTimeRangeClamped() - 0.25f, 0.01f, Mathf.Min(mt.currentStrip.stripLength, 465f));
-						lc = Mathf.CeilToInt(lb / 46.50001f);
+						// A wider row holds 46 units of time (see the note shift below).
+						lc = Mathf.CeilToInt(lb / 46.0001f);
 					}
 					// These are the 15-note page layout values: 2868 pixels wide, 248 pixels per
 					// row, grid x from 220 to 2716, and pitch y from 39 to 208. The other sizes
@@ -856,12 +857,13 @@ public partial class AudioManager : MonoBehaviour
 								mi += mg;
 							}
 							// Notes past the last drawn row, or past the strip's length, are
-							// skipped. The 0.001 lets a note exactly on the boundary through.
+							// skipped; the length is compared with the note's own time, not the
+							// shifted one. The 0.001 lets a note exactly on the boundary through.
 							if (!(mi <= (lt * (float)lc + 0.001f)))
 							{
 								continue;
 							}
-							if (!(mi <= mt.currentStrip.stripLength + 0.001f))
+							if (!(mh.time <= mt.currentStrip.stripLength + 0.001f))
 							{
 								continue;
 							}

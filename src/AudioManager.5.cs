@@ -82,9 +82,8 @@ public partial class AudioManager : MonoBehaviour
                 String allow3 = WWW.UnEscapeURL(setupdata[5]);
                 String auto = WWW.UnEscapeURL(setupdata[6]);
                 String colorScheme = WWW.UnEscapeURL(setupdata[7]);
-                // The check above only ensures 8 fields, but index 8 needs 9. A header with
-                // exactly 8 fields throws here.
-                string loopVal = WWW.UnEscapeURL(setupdata[8]);
+                // A header of exactly 8 fields has no loop value.
+                string loopVal = setupdata.Length > 8 ? WWW.UnEscapeURL(setupdata[8]) : String.Empty;
                 // Any loop value other than "0", including an empty one, turns looping on.
                 if(loopVal=="0")
                     touchManager.audioManager.currentStrip.doLoop=0;

@@ -250,6 +250,7 @@ public partial class AudioManager :MonoBehaviour {
   }
 
   public virtual void clearRedoDeletes (){
+    if (redoStack == null) return;
     foreach (undoObject obj  in redoStack) {
       foreach (Note obj2  in obj.notes) {
         if (obj2.isDeleted==true) {

@@ -180,11 +180,12 @@ public class BrowserEntryManager : MonoBehaviour
         lowerVertExtent *= -1;
         lowerVertExtent -= moveDistance;
 
-        foreach(RectTransform rt in UIControls)
+        foreach(RectTransform rt in UIControls.ToArray())
         {
             // Each row is nudged up 18 units and back down after a delay. The delay is longer when
-            // wb is set.
+            // wb is set. A row destroyed meanwhile (the listing was cleared) ends this pass.
             yield return new WaitForSeconds(touchManager.webBridge.wb==null?0.2f:0.8f);
+            if(rt == null) yield break;
             rt.transform.position = new Vector3(rt.transform.position.x , rt.transform.position.y +18f, rt.transform.position.z);
             if(System.Math.Abs(rt.anchoredPosition.y) > lowerVertExtent)
             {
@@ -192,6 +193,7 @@ public class BrowserEntryManager : MonoBehaviour
             }
 
             yield return new WaitForSeconds (0.1f);
+            if(rt == null) yield break;
             rt.transform.position = new Vector3(rt.transform.position.x , rt.transform.position.y -18f, rt.transform.position.z);
         }
 
@@ -322,9 +324,13 @@ public class BrowserEntryManager : MonoBehaviour
                         else
                         {
                             // Any button except Cancel needs the typed path to be an existing
-                            // file. If not, nothing is picked and the browser stays open.
+                            // file. If not, nothing is picked and the browser stays open, its
+                            // buttons highlighting again.
                             if(!File.Exists( uitext.text))
+                            {
+                                disableHightlight=false;
                                 return;
+                            }
 
                             TouchManager.pickedFilename = uitext.text;
                         }

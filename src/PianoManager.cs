@@ -173,7 +173,6 @@ SetColorNow ((existingKeys[ii])as Transform , Color.black );
 else
 SetColorNow ((existingKeys[ii])as Transform , Color.white );
 }
-activationCalled = false;
 }
 }
 public virtual  void  BuildKeys ( int wherefrom  )

@@ -602,9 +602,9 @@ public class Strip
 		//change start location for circle
 		float CIRCLE_START_HEIGHT=46.5f;
 		string tindex=index.ToString();
-		// FileVersion is one global key shared by all strip indexes. Below 1, stored pitches go
-		// through the legacy map further down.
-		float TEMP_FILE_VERSION=PlayerPrefs.GetFloat("FileVersion",0);
+		// FileVersion is kept per strip index; a store without one falls back to the global key of
+		// earlier saves. Below 1, stored pitches go through the legacy map further down.
+		float TEMP_FILE_VERSION=PlayerPrefs.GetFloat("FileVersion_"+tindex,PlayerPrefs.GetFloat("FileVersion",0));
 		
 		beatsPerMinute=PlayerPrefs.GetFloat("PlaybackSpeed",1);
 		noteTextureIndex=PlayerPrefs.GetInt("noteTextureIndex",0);
@@ -681,9 +681,9 @@ public class Strip
 	public virtual void SaveStripToPrefs(int index,bool saveFlagDirty){
 		bool check=true;
 		string tindex=index.ToString();
-		// Every save marks the whole prefs store as version 1, so the legacy pitch map never
-		// applies again.
-		PlayerPrefs.SetFloat("FileVersion", 1);
+		// A save marks this strip index as version 1, so the legacy pitch map no longer applies to
+		// it; other indexes keep their own version.
+		PlayerPrefs.SetFloat("FileVersion_"+tindex, 1);
 		PlayerPrefs.SetFloat("PlaybackSpeed",beatsPerMinute);
 		PlayerPrefs.SetInt("noteTextureIndex",noteTextureIndex);
 		PlayerPrefs.SetInt("stripSize_"+tindex,stripSize);

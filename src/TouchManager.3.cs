@@ -27,9 +27,10 @@ public partial class TouchManager : MonoBehaviour {
 
 
 	public virtual float calcWorldUnit(Camera cam) {
-		// The cached worldUnit is reused only while it differs from 1 and the screen size matches
-		// the stored size; any resize or a worldUnit of exactly 1 forces a recompute.
-		if (!(worldUnit != 1 && Screen.width == storedwidth && Screen.height == storedheight)){
+		// The cached worldUnit is reused only while it differs from 1 and the screen size and
+		// camera match the stored ones; any resize, another camera or a worldUnit of exactly 1
+		// forces a recompute.
+		if (!(worldUnit != 1 && Screen.width == storedwidth && Screen.height == storedheight && cam == storedcamera)){
 			// Two screen points one pixel apart at depth 10, so the x distance between them is the
 			// width of one pixel in world units for this camera.
 			var p1 = cam.ScreenToWorldPoint(	new Vector3(0, 0, 10));
@@ -43,6 +44,7 @@ public partial class TouchManager : MonoBehaviour {
 
 			storedwidth= Screen.width;
 			storedheight = Screen.height;
+			storedcamera = cam;
 			
 			return worldUnit;
 		}

@@ -84,19 +84,21 @@ public partial class TouchManager : MonoBehaviour
 				Object.Destroy(extraNodes15[num3].gameObject, 0f);
 			}
 			extraNodes15.RemoveRange(extraNodes15.Count + amount, -amount);
-			// The start index is Count plus half of the negative amount, truncated. With an even
-			// amount, such as Count 10 and amount -4, it starts at 8, and RemoveRange below drops
-			// 2 entries, matching the half-rate at which verticals were added.
-			for (num4 = (int)((float)extraVerticals15_main.Count + (float)amount * 0.5f); num4 < extraVerticals15_main.Count; num4++)
+			// The start index is Count plus half of the negative amount, truncated, and not below
+			// 0. With an even amount, such as Count 10 and amount -4, it starts at 8, and 2 entries
+			// are destroyed and removed, matching the half-rate at which verticals were added
+			// (an odd amount rounds up in both).
+			num2 = Mathf.Max(0, (int)((float)extraVerticals15_main.Count + (float)amount * 0.5f));
+			for (num4 = num2; num4 < extraVerticals15_main.Count; num4++)
 			{
 				Object.Destroy(extraVerticals15_main[num4].gameObject, 0f);
 			}
-			for (num5 = (int)((float)extraVerticals15_zoom.Count + (float)amount * 0.5f); num5 < extraVerticals15_zoom.Count; num5++)
+			for (num5 = num2; num5 < extraVerticals15_zoom.Count; num5++)
 			{
 				Object.Destroy(extraVerticals15_zoom[num5].gameObject, 0f);
 			}
-			extraVerticals15_main.RemoveRange((int)((float)extraVerticals15_main.Count + (float)amount * 0.5f), (int)((float)(-amount) * 0.5f));
-			extraVerticals15_zoom.RemoveRange((int)((float)extraVerticals15_zoom.Count + (float)amount * 0.5f), (int)((float)(-amount) * 0.5f));
+			extraVerticals15_main.RemoveRange(num2, extraVerticals15_main.Count - num2);
+			extraVerticals15_zoom.RemoveRange(num2, extraVerticals15_zoom.Count - num2);
 		}
 	}
 
@@ -172,18 +174,19 @@ public partial class TouchManager : MonoBehaviour
 				Object.Destroy(extraNodes20[num4].gameObject, 0f);
 			}
 			extraNodes20.RemoveRange(extraNodes20.Count + amount, -amount);
-			// The trim start is Count plus 0.75 of the scaled negative amount, truncated,
-			// mirroring the 3-for-4 rate used when growing.
-			for (num5 = (int)((float)extraVerticals20_main.Count + (float)amount * 0.75f); num5 < extraVerticals20_main.Count; num5++)
+			// The trim start is Count less 0.75 of the scaled amount, truncated as when growing
+			// (the 3-for-4 rate), and not below 0; the same entries are destroyed and removed.
+			num2 = Mathf.Max(0, extraVerticals20_main.Count - (int)((float)(-amount) * 0.75f));
+			for (num5 = num2; num5 < extraVerticals20_main.Count; num5++)
 			{
 				Object.Destroy(extraVerticals20_main[num5].gameObject, 0f);
 			}
-			for (num6 = (int)((float)extraVerticals20_zoom.Count + (float)amount * 0.75f); num6 < extraVerticals20_zoom.Count; num6++)
+			for (num6 = num2; num6 < extraVerticals20_zoom.Count; num6++)
 			{
 				Object.Destroy(extraVerticals20_zoom[num6].gameObject, 0f);
 			}
-			extraVerticals20_main.RemoveRange((int)((float)extraVerticals20_main.Count + (float)amount * 0.75f), (int)((float)(-amount) * 0.75f));
-			extraVerticals20_zoom.RemoveRange((int)((float)extraVerticals20_zoom.Count + (float)amount * 0.75f), (int)((float)(-amount) * 0.75f));
+			extraVerticals20_main.RemoveRange(num2, extraVerticals20_main.Count - num2);
+			extraVerticals20_zoom.RemoveRange(num2, extraVerticals20_zoom.Count - num2);
 		}
 	}
 
@@ -255,16 +258,17 @@ public partial class TouchManager : MonoBehaviour
 				Object.Destroy(extraNodes30[num4].gameObject, 0f);
 			}
 			extraNodes30.RemoveRange(extraNodes30.Count + amount, -amount);
-			for (num5 = (int)((float)extraVerticals30_main.Count + (float)amount * 0.75f); num5 < extraVerticals30_main.Count; num5++)
+			num2 = Mathf.Max(0, extraVerticals30_main.Count - (int)((float)(-amount) * 0.75f));
+			for (num5 = num2; num5 < extraVerticals30_main.Count; num5++)
 			{
 				Object.Destroy(extraVerticals30_main[num5].gameObject, 0f);
 			}
-			for (num6 = (int)((float)extraVerticals30_zoom.Count + (float)amount * 0.75f); num6 < extraVerticals30_zoom.Count; num6++)
+			for (num6 = num2; num6 < extraVerticals30_zoom.Count; num6++)
 			{
 				Object.Destroy(extraVerticals30_zoom[num6].gameObject, 0f);
 			}
-			extraVerticals30_main.RemoveRange((int)((float)extraVerticals30_main.Count + (float)amount * 0.75f), (int)((float)(-amount) * 0.75f));
-			extraVerticals30_zoom.RemoveRange((int)((float)extraVerticals30_zoom.Count + (float)amount * 0.75f), (int)((float)(-amount) * 0.75f));
+			extraVerticals30_main.RemoveRange(num2, extraVerticals30_main.Count - num2);
+			extraVerticals30_zoom.RemoveRange(num2, extraVerticals30_zoom.Count - num2);
 		}
 	}
 
@@ -335,16 +339,17 @@ public partial class TouchManager : MonoBehaviour
 				Object.Destroy(extraNodes33[num4].gameObject, 0f);
 			}
 			extraNodes33.RemoveRange(extraNodes33.Count + amount, -amount);
-			for (num5 = (int)((float)extraVerticals33_main.Count + (float)amount * 0.75f); num5 < extraVerticals33_main.Count; num5++)
+			num2 = Mathf.Max(0, extraVerticals33_main.Count - (int)((float)(-amount) * 0.75f));
+			for (num5 = num2; num5 < extraVerticals33_main.Count; num5++)
 			{
 				Object.Destroy(extraVerticals33_main[num5].gameObject, 0f);
 			}
-			for (num6 = (int)((float)extraVerticals33_zoom.Count + (float)amount * 0.75f); num6 < extraVerticals33_zoom.Count; num6++)
+			for (num6 = num2; num6 < extraVerticals33_zoom.Count; num6++)
 			{
 				Object.Destroy(extraVerticals33_zoom[num6].gameObject, 0f);
 			}
-			extraVerticals33_main.RemoveRange((int)((float)extraVerticals33_main.Count + (float)amount * 0.75f), (int)((float)(-amount) * 0.75f));
-			extraVerticals33_zoom.RemoveRange((int)((float)extraVerticals33_zoom.Count + (float)amount * 0.75f), (int)((float)(-amount) * 0.75f));
+			extraVerticals33_main.RemoveRange(num2, extraVerticals33_main.Count - num2);
+			extraVerticals33_zoom.RemoveRange(num2, extraVerticals33_zoom.Count - num2);
 		}
 	}
 

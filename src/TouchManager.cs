@@ -694,6 +694,7 @@ public Transform verts_33_zoom_parent;
 /// </summary>
 public static float storedwidth;
 public static float storedheight;
+public static Camera storedcamera;
 
 public float retinaMultipler = 2;
 public float retinaMultiplerResult = 2;

@@ -67,6 +67,13 @@ public class ImageTests
 		Assert.True(Dark(image, 316, 845 - 423 - 37));
 		// time 47 is 47.5 on the 46.5-unit grid: second row, x = 1 * 96 + 220
 		Assert.True(Dark(image, 316, 845 - 385) && Light(image, 316, 845 - 37));
+
+		// notes in the last half unit of the strip: 52.25 is 52.75 on the grid, x = 6.25 * 96 + 220
+		Assert.True(Dark(Export(Strip(20, 52.5f, (0, 52.25f)), "End"), 820, 845 - 37));
+		// 46.25 is past the first row's 46 units: a second row, x = 0.25 * 96 + 220
+		image = Export(Strip(20, 46.5f, (0, 46.25f)), "Row");
+		Assert.Equal(846, image.Height);
+		Assert.True(Dark(image, 244, 845 - 37));
 	}
 
 	[Fact]

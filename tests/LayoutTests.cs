@@ -20,6 +20,10 @@ public class LayoutTests
 		Assert.Equal(end, tm.reduceButtonTrans.position.x, 2);
 		Assert.Equal(end, tm.notesTouch15.bounds.max.x, 2);
 		Assert.Equal(end, tm.stripCamera.ViewportToWorldPoint(new Vector3(1, 0, 0)).x, 2);
+		// a line 2 pixels wide in each camera: one pixel is wider on the small zoom view
+		Camera zoom = tm.zoomCamera;
+		float zoomPixel = (zoom.ScreenToWorldPoint(new Vector3(1, 1, 10)) - zoom.ScreenToWorldPoint(new Vector3(0, 0, 10))).x;
+		Assert.Equal(2 * zoomPixel, tm.extraVerticals15_zoom[0].localScale.x, 4);
 
 		tm.strip.position = new Vector3(tm.TabletLayoutCamera.transform.position.x - 28 * 4.062f, 0, 0);	//the view on the strip's end
 		tm.timeLineTarget.localPosition = new Vector3(31 * 4.062f, 0, 0);
@@ -51,6 +55,35 @@ public class LayoutTests
 		Assert.Equal(46.5f, am.currentStrip.stripLength);
 		Assert.Equal((0, 0), (tm.extraNodes20.Count, tm.extraVerticals20_main.Count));
 		Assert.Equal(46.5f * 2.2674515f, am.stripMax, 3);
+	}
+
+	[Fact]
+	public void BuildStripForLength_UnevenSteps_EveryListedVerticalStillStands()
+	{
+		SceneBuilder scene = TestScene.Start();
+		TouchManager tm = scene.touchManager;
+		AudioManager am = scene.audioManager;
+		tm.buildStripForLength(4);
+		tm.buildStripForLength(-1);
+		Engine.Frame();
+		Assert.Equal((3, 1), (tm.extraNodes15.Count, tm.extraVerticals15_main.Count));
+		Assert.All(tm.extraVerticals15_main, v => Assert.True(v != null));
+
+		TouchManager.currentStripSize = am.currentStrip.stripSize = 20;
+		am.currentStrip.stripLength = 46.5f;
+		tm.setLayoutStripSize(false, false);
+		for (int i = 0; i < 4; i++) tm.buildStripForLength(2);	//a column each, no vertical
+		tm.buildStripForLength(-6);
+		Engine.Frame();
+		Assert.Equal((0, 0), (tm.extraNodes20.Count, tm.extraVerticals20_main.Count));
+
+		TouchManager.currentStripSize = am.currentStrip.stripSize = 30;
+		tm.setLayoutStripSize(false, false);
+		tm.buildStripForLength(9);
+		tm.buildStripForLength(-3);
+		Engine.Frame();
+		Assert.Equal((4, 3), (tm.extraNodes30.Count, tm.extraVerticals30_main.Count));
+		Assert.All(tm.extraVerticals30_main, v => Assert.True(v != null));
 	}
 
 	[Fact]

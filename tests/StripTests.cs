@@ -116,5 +116,12 @@ public class StripTests
 		Assert.False(strip.LoadStripFromPrefs(0));
 		Assert.Equal(new[] { 7, 24, 15 }, strip.noteArray.ConvertAll(n => n.pitch));
 		Assert.Equal(26, strip.stripLength);
+
+		PlayerPrefs.SetInt("NoteCount_1", 1);	//a second legacy strip, loaded after the first is saved
+		PlayerPrefs.SetInt("pitch0_1", 4);
+		strip.SaveStripToPrefs(0, false);
+		Strip other = new Strip();
+		other.LoadStripFromPrefs(1);
+		Assert.Equal(7, other.noteArray[0].pitch);
 	}
 }

@@ -9,6 +9,7 @@ using Xunit;
 // scene with the strip-server stand-in on a free loopback port.
 public class WebTests
 {
+	static readonly string ServerFolder = TestScene.TempFolder();
 	static readonly StripServer Server = StartServer();
 
 	static StripServer StartServer()
@@ -17,7 +18,7 @@ public class WebTests
 		free.Start();
 		int port = ((IPEndPoint)free.LocalEndpoint).Port;
 		free.Stop();
-		StripServer server = new StripServer(port, TestScene.TempFolder());
+		StripServer server = new StripServer(port, ServerFolder);
 		server.Start();
 		return server;
 	}
@@ -88,7 +89,7 @@ public class WebTests
 	}
 
 	[Fact]
-	public void OpenLink_UnknownKeyIsInvalid_NoQuestionMarkOrCancelChangesNothing()
+	public void OpenLink_UnknownKeyIsInvalid_EightFieldHeaderLoads_NoQuestionMarkOrCancelChangesNothing()
 	{
 		SceneBuilder scene = Start();
 		TouchManager tm = scene.touchManager;
@@ -106,6 +107,15 @@ public class WebTests
 		tm.StartCoroutine(SceneBuilder.Track(am.LoadStripFromURL(Server.url + "?0000000000"), () => done = true));
 		Wait(() => done);
 		Assert.Equal(("Invalid music strip key", "", 0), (am.currentStrip.name, am.currentStrip.credits, am.currentStrip.getValidNoteCount()));
+
+		// a header of eight fields, without the loop field: the strip loads and loops
+		System.IO.File.WriteAllText(System.IO.Path.Combine(ServerFolder, "00000000e8.header"), "Old\t1.1\tAnn\tt\te\t1\t0\t0");
+		System.IO.File.WriteAllText(System.IO.Path.Combine(ServerFolder, "00000000e8.strip"), "name\tOld\nnote\t3\t1\t0\t1\t0");
+		done = false;
+		tm.StartCoroutine(SceneBuilder.Track(am.LoadStripFromURL(Server.url + "?00000000e8"), () => done = true));
+		Wait(() => done);
+		Assert.Equal(("Old", 1, 1), (am.currentStrip.name, am.currentStrip.getValidNoteCount(), am.currentStrip.doLoop));
+		Assert.False(AudioManager.waitingForStripLoad);
 	}
 
 	[Fact]
